@@ -1,0 +1,38 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using EasySet.WindowsDesktop.ViewModel;
+
+namespace EasySet.WindowsDesktop.Helper
+{
+    public class PluginsTemplateSelector : DataTemplateSelector
+    {
+        /// <summary>
+        /// Only the two known view names map to a template. Non-PluginsViewModel items, null or
+        /// empty names and unknown names return null, which leaves the choice to WPF.
+        /// </summary>
+        public override DataTemplate SelectTemplate(object item, DependencyObject container)
+        {
+            string asd = string.Empty;
+            if (item is PluginsViewModel)
+            {
+                PluginsViewModel pluginsView = item as PluginsViewModel;
+                asd = pluginsView.ViewNameSelector;
+            }
+            Window mainWindow = Application.Current.MainWindow;
+
+            if (!String.IsNullOrEmpty(asd))
+            {
+                if (asd == "PluginsEmptyView")
+                {
+                    return mainWindow.FindResource("PluginsEmptyViewTemplate") as DataTemplate;
+                }
+                else if (asd == "PluginsMainView")
+                {
+                    return mainWindow.FindResource("PluginsMainViewTemplate") as DataTemplate;
+                }
+            }
+            return null;
+        }
+    }
+}

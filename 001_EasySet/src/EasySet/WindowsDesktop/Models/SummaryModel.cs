@@ -1,0 +1,9 @@
+namespace EasySet.WindowsDesktop.Models
+{
+    /// <summary>
+    /// Has no members, so an instance carries no data.
+    /// </summary>
+    public class SummaryModel
+    {
+    }
+}

@@ -1,0 +1,18 @@
+using System;  
+using System.Collections.ObjectModel;  
+using System.Windows;  
+using EasySet.WindowsDesktop.ViewModel;  
+using MileMex.EasySet.Core.CompanyBase;  
+  
+namespace EasySet.WindowsDesktop.Models  
+{  
+    /// <summary>
+    /// Holds a list of ProgramItem objects under a Name and a Title.
+    /// </summary>
+    public class TypeModel  
+    {  
+        public string Name { get; set; }  
+        public ObservableCollection<ProgramItem> Object { get; set; }  
+        public string Title { get; set; }  
+    }  
+}  

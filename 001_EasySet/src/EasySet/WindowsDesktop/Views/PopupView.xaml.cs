@@ -1,0 +1,21 @@
+using System.Windows;
+using System.Windows.Controls;
+using Telerik.Windows;
+using Telerik.Windows.Controls;
+using EasySet.WindowsDesktop.Controls;
+
+namespace EasySet.WindowsDesktop.Views
+{
+    public partial class PopupView
+    {
+        public PopupView()
+        {
+            InitializeComponent();
+        }
+        void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            // The cast yields null if ConfirmParent is missing or is not a ContentControlEx.
+            ContentControlEx ConfirmParentInstance = FindName("ConfirmParent") as ContentControlEx; 
+        }
+    }
+}

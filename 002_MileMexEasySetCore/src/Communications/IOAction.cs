@@ -1,0 +1,14 @@
+namespace MileMex.EasySet.Core.Communications
+{
+    public enum IOAction: int
+    {
+        /// <summary>
+        /// Zero makes default(IOAction) mean None; the later actions follow as 1 to 4.
+        /// </summary>
+        None = 0,
+        NewMeta,
+        ReadMeta,
+        RetainMeta,
+        TransferMeta
+    }
+}
