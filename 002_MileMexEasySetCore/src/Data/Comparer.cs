@@ -82,6 +82,11 @@ namespace MileMex.EasySet.Core.Data
         /// Despite the name, points are compared by position, so the same points in another order
         /// are not equal.
         /// </summary>
+        public static bool AreEqualUnordered<T>(T[] arr1, T[] arr2) where T : Point
+        {
+            return AreEqualUnordered((Point[])arr1, (Point[])arr2);
+        }
+
         public static bool AreEqualUnordered(Point[] arr1, Point[] arr2)
         {
             if (arr1 == null)

@@ -346,6 +346,7 @@ namespace MileMex.EasySet.Core.Data
                     values.TryDequeue(out removedDatum);
                     total -= removedDatum.Value;
                     totalNumber--;
+                    average = total / totalNumber;
                     if (removedDatum.Time.Equals(min.Time))
                     { // if removed datum was min, recalculate
                         min = values.ElementAt(0);

@@ -39,6 +39,14 @@ namespace MileMex.EasySet.Core.Data
 		public int type;
 
 		/// <summary>
+		/// Values of type.
+		/// </summary>
+		public static class Types
+		{
+			public const int ADC10 = 0;
+		}
+
+		/// <summary>
 		/// Constructor if containing a FloatPoint
 		/// </summary>
 		/// <param name="setpoint"></param>

@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Xml.Linq;
 using MileMex.EasySet.Core.Data;
-using MileMex.EasySet.Core.Extensions.Linq;
 
 namespace MileMex.EasySet.Core.Hardware
 {
@@ -880,8 +879,19 @@ namespace MileMex.EasySet.Core.Hardware
                 throw new Exception("Missing format specified: " + format);
         }
 
+        /// <summary>
+        /// The first format of each 4-bit range from 0x90 on; see packetIntRead.
+        /// </summary>
+        public enum FormatOptions
+        {
+            Uh4eTLFormat = 0x90,
+            HLFormat = 0xA0,
+            X4Format = 0xB0,
+            Y8Format = 0xC0
+        }
+
         #region bytearrayread
-        internal static object parameterRead(byte[] packet, byte[] ui)
+        internal static object parameterRead(byte[] packet, byte[] ui = null)
         {
             // packet[3] carries the format and the value starts at packet[4]. Float formats also
             // read packet[5], so their packets need at least 6 bytes.

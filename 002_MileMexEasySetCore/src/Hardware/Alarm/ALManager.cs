@@ -208,14 +208,20 @@ namespace MileMex.EasySet.Core.Hardware.Alarm
             return build.ToString();
         }
 
+         /// <summary>
+         /// al is the alarm's Index (from 1); the outputs keep alarm al at slot al - 1 of their
+         /// alarm lists (label 4380 + slot).
+         /// </summary>
          internal void notifyActiveAL(int al)
          {
-             
+             if (uom != null)
+                 uom.notifyActiveAL(al - 1);
          }
          
          internal void notifyInactiveAL(int al)
          {
-
+             if (uom != null)
+                 uom.notifyInactiveAL(al - 1);
          }
 
         

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using MileMex.EasySet.Core.Data;
-using MileMex.EasySet.Core.SoftwareManager;
 
 namespace MileMex.EasySet.Core.Hardware.Plugin
 {
@@ -25,7 +24,7 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
         public BACnet()
             : base()
         {
-            type = Plugins.BACnet;
+            type = Plugins.BACnetMSTP;
             Name = null;
             Notes = null;
             // Index becomes byte 0 of every frame ConnectionWrite builds.
@@ -42,7 +41,7 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
 
         public BACnet(XDocument doc)
         {
-            type = Plugins.BACnet;
+            type = Plugins.BACnetMSTP;
             loadXML(doc);
             Wizard = new BACnetWizard(this);
         }

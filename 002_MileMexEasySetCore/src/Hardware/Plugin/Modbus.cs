@@ -36,7 +36,7 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
 
         public Modbus()
         {
-            type = Plugins.Modbus;
+            type = Plugins.ModbusRTU;
 
             Name = null;
             Notes = null;
@@ -58,7 +58,7 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
         /// </summary>
         public Modbus(XDocument doc)
         {
-            type = Plugins.Modbus;
+            type = Plugins.ModbusRTU;
             loadXML(doc);
 
             Wizard = new ModbusWizard(this);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using MileMex.EasySet.Core.Data;
-using MileMex.EasySet.Core.Languages;
 namespace MileMex.EasySet.Core.Hardware.Plugin
 {
     /// <summary>

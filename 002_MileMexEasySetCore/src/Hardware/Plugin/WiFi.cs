@@ -69,7 +69,7 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
 
         public WiFi()
         {
-            type = Plugins.BACnet;
+            type = Plugins.BACnetMSTP;
             Name = null;
             Notes = null;
             Index = 1;
@@ -88,7 +88,7 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
 
         public WiFi(XDocument doc)
         {
-            type = Plugins.BACnet;
+            type = Plugins.BACnetMSTP;
             loadXML(doc);
 
             this.Wizard = new WiFiWizard(this);

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using MileMex.EasySet.Core.Data;
 using System.Linq;
 using MileMex.EasySet.Core.Properties;
-using BitConverter = MileMex.EasySet.Core.Data.BitConverter;
 
 namespace MileMex.EasySet.Core.Hardware.User
 {
@@ -411,6 +410,13 @@ namespace MileMex.EasySet.Core.Hardware.User
         #endregion
 
         #region Public Access/Modifier Methods
+
+        /// <summary>
+        /// The user parameters have no manager: HardwareModel keeps them apart from the others.
+        /// </summary>
+        internal override void setManager(Manager manager)
+        {
+        }
 
         internal override void UpdateOptionAvailability()
         {

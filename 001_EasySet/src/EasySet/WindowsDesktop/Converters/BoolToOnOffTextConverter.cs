@@ -6,7 +6,7 @@ using System.Windows.Data;
 using MileMex.EasySet.Core.Properties;
 using MileMex.EasySet.Core.Services;
 
-namespace EasySet.WindowsDesktop.Converters
+namespace MileMex.EasySet.WindowsDesktop.Converters
 {
     class BoolToOnOffTextConverter : IValueConverter
     {

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
 
-namespace EasySet.WindowsDesktop.Converters
+namespace MileMex.EasySet.WindowsDesktop.Converters
 {
     public class ColorToPathConverter : IValueConverter
     {

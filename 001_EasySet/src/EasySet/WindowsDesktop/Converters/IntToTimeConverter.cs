@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Data;
 
-namespace EasySet.WindowsDesktop.Converters
+namespace MileMex.EasySet.WindowsDesktop.Converters
 {
     public class IntToTimeConverter : IValueConverter
     {

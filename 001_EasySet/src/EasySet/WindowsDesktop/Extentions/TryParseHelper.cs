@@ -1,4 +1,4 @@
-namespace EasySet.WindowsDesktop.Extentions
+namespace MileMex.EasySet.WindowsDesktop.Extentions
 {
     public static class TryParseHelper
     {

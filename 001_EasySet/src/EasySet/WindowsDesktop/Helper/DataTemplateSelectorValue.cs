@@ -1,9 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
-using EasySet.WindowsDesktop.Models;
+using MileMex.EasySet.WindowsDesktop.Models;
 using MileMex.EasySet.Core.CompanyBase;
 
-namespace EasySet.WindowsDesktop.Helper
+namespace MileMex.EasySet.WindowsDesktop.Helper
 {
     /// <summary>
     /// Picks the value-column template for a setup item. NumberDataTemplateSelector maps the same

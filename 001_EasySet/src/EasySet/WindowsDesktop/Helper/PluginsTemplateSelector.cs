@@ -1,9 +1,9 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using EasySet.WindowsDesktop.ViewModel;
+using MileMex.EasySet.WindowsDesktop.ViewModel;
 
-namespace EasySet.WindowsDesktop.Helper
+namespace MileMex.EasySet.WindowsDesktop.Helper
 {
     public class PluginsTemplateSelector : DataTemplateSelector
     {

@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using EasySet.WindowsDesktop.ViewModel;
+using MileMex.EasySet.WindowsDesktop.ViewModel;
 
-namespace EasySet.WindowsDesktop.Helper
+namespace MileMex.EasySet.WindowsDesktop.Helper
 {
     public class PopupTemplateSelector : DataTemplateSelector
     {

@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using EasySet.WindowsDesktop.Models;
+using MileMex.EasySet.WindowsDesktop.Models;
 
-namespace EasySet.WindowsDesktop.Helper
+namespace MileMex.EasySet.WindowsDesktop.Helper
 {
     public class TimeTemplateSelector : DataTemplateSelector
     {

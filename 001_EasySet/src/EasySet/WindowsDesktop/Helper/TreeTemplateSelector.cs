@@ -1,9 +1,9 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using EasySet.WindowsDesktop.Models;
+using MileMex.EasySet.WindowsDesktop.Models;
 
-namespace EasySet.WindowsDesktop.Helper
+namespace MileMex.EasySet.WindowsDesktop.Helper
 {
     public class TreeTemplateSelector : DataTemplateSelector
     {

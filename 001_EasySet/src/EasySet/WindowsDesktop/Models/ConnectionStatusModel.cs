@@ -1,4 +1,4 @@
-namespace EasySet.WindowsDesktop.Models
+namespace MileMex.EasySet.WindowsDesktop.Models
 {
     /// <summary>
     /// A plain holder whose properties all start null until a caller assigns them.

@@ -1,4 +1,4 @@
-namespace EasySet.WindowsDesktop.Models
+namespace MileMex.EasySet.WindowsDesktop.Models
 {
     /// <summary>
     /// Index defaults to zero, so an unset instance reports index zero.

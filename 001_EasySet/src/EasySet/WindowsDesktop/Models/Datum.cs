@@ -1,6 +1,6 @@
 using System;
 
-namespace EasySet.WindowsDesktop.Models
+namespace MileMex.EasySet.WindowsDesktop.Models
 {
     public class Datum
     {

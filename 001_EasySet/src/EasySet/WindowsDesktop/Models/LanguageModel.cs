@@ -1,4 +1,4 @@
-namespace EasySet.WindowsDesktop.Models
+namespace MileMex.EasySet.WindowsDesktop.Models
 {
     /// <summary>
     /// Index starts at zero and both strings start null until assigned.

@@ -1,4 +1,4 @@
-namespace EasySet.WindowsDesktop.Models
+namespace MileMex.EasySet.WindowsDesktop.Models
 {
     /// <summary>
     /// Values are stored as given; nothing here keeps Min at or below Max.

@@ -1,7 +1,7 @@
 using MileMex.EasySet.Core.Hardware;
 
 
-namespace EasySet.WindowsDesktop.Models
+namespace MileMex.EasySet.WindowsDesktop.Models
 {
     public class MessageGraphModel
     {

@@ -1,4 +1,4 @@
-namespace EasySet.WindowsDesktop.Models
+namespace MileMex.EasySet.WindowsDesktop.Models
 {
     /// <summary>
     /// Nothing here keeps Name and Uri consistent with each other.

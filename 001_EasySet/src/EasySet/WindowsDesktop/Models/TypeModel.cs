@@ -1,10 +1,10 @@
 using System;  
 using System.Collections.ObjectModel;  
 using System.Windows;  
-using EasySet.WindowsDesktop.ViewModel;  
+using MileMex.EasySet.WindowsDesktop.ViewModel;  
 using MileMex.EasySet.Core.CompanyBase;  
   
-namespace EasySet.WindowsDesktop.Models  
+namespace MileMex.EasySet.WindowsDesktop.Models  
 {  
     /// <summary>
     /// Holds a list of ProgramItem objects under a Name and a Title.

@@ -1,8 +1,8 @@
-using EasySet.WindowsDesktop.ViewModel;
+using MileMex.EasySet.WindowsDesktop.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace EasySet.WindowsDesktop.Views
+namespace MileMex.EasySet.WindowsDesktop.Views
 {
     /// <summary>
     /// Interaction logic for PluginsMainView.xaml

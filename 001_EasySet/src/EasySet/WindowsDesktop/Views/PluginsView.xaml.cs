@@ -6,7 +6,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Practices.ServiceLocation;
 
-namespace EasySet.WindowsDesktop.Views
+namespace MileMex.EasySet.WindowsDesktop.Views
 {
     public partial class PluginsView
     {

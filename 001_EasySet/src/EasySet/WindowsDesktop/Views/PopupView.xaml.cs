@@ -2,9 +2,9 @@ using System.Windows;
 using System.Windows.Controls;
 using Telerik.Windows;
 using Telerik.Windows.Controls;
-using EasySet.WindowsDesktop.Controls;
+using MileMex.EasySet.WindowsDesktop.Controls;
 
-namespace EasySet.WindowsDesktop.Views
+namespace MileMex.EasySet.WindowsDesktop.Views
 {
     public partial class PopupView
     {

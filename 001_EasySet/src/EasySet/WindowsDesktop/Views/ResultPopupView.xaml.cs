@@ -2,13 +2,13 @@ using System.Windows;
 using System.Windows.Controls;
 using Telerik.Windows;
 using Telerik.Windows.Controls;
-using EasySet.WindowsDesktop.Controls;
-using EasySet.WindowsDesktop.ViewModel;
+using MileMex.EasySet.WindowsDesktop.Controls;
+using MileMex.EasySet.WindowsDesktop.ViewModel;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Practices.ServiceLocation;
 
-namespace EasySet.WindowsDesktop.Views
+namespace MileMex.EasySet.WindowsDesktop.Views
 {
     public partial class ResultPopupView
     {

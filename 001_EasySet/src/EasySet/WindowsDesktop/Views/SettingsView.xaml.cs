@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
 
-namespace EasySet.WindowsDesktop.Views
+namespace MileMex.EasySet.WindowsDesktop.Views
 {
     /// <summary>
     /// Interaction logic for SettingsView.xaml
