@@ -141,6 +141,8 @@ namespace MileMex.EasySet.Core.Hardware
                     _TRIACCOUNT = Int16.Parse(xroot.Element("TRIACCOUNT").Value);
                 if (xroot.Element("FANCOUNT") != null)
                     _FANCOUNT = Int16.Parse(xroot.Element("FANCOUNT").Value);
+                if (xroot.Element("FOCOUNT") != null)
+                    _FOCOUNT = Int16.Parse(xroot.Element("FOCOUNT").Value);
                 if (xroot.Element("UICOUNT") != null)
                     _UICOUNT = Int16.Parse(xroot.Element("UICOUNT").Value);
                 if (xroot.Element("IICOUNT") != null)
@@ -379,7 +381,6 @@ namespace MileMex.EasySet.Core.Hardware
             Util.WriteObjectSingleOrArray(xsys, _AOCOUNT, "AOCOUNT");
             Util.WriteObjectSingleOrArray(xsys, _DOCOUNT, "DOCOUNT");
             Util.WriteObjectSingleOrArray(xsys, _TRIACCOUNT, "TRIACCOUNT");
-            // FOCOUNT is written but never read back in loadXML.
             Util.WriteObjectSingleOrArray(xsys, _FOCOUNT, "FOCOUNT");
             Util.WriteObjectSingleOrArray(xsys, _FANCOUNT, "FANCOUNT");
             // Writing IICOUNT makes saved files load through the count branch instead of the

@@ -222,10 +222,13 @@ namespace MileMex.EasySet.Core.Hardware.Alarm
 
             if (manager != null)
             {
-                // The limits take the range of the loaded input, and the outputs learn whether
-                // this alarm is in use.
+                // The limits take the range of the loaded input. The outputs offer every alarm
+                // until one is switched off, so a loaded alarm in use is offered again.
                 getUIRange();
-                notifyActivation();
+                if (alarmType.enumIndex != 0)
+                {
+                    manager.notifyActiveAL(Index);
+                }
             }
         }
 

@@ -297,7 +297,8 @@ namespace MileMex.EasySet.Core.Hardware.Input
         /// Options 0..4 carry the labels VI shares (0 is not used, 3 is digital). 7 and 8 are the
         /// types UIManager.rangeOf treats apart: 7 on an internal input has a range around zero,
         /// and 8 (thermistor II) keeps its display range with the differential math function.
-        /// A binary-only input offers only 0 and 3; an analog input offers everything but 3.
+        /// A binary-only input offers only 0, 1 (active signal) and 3; an analog input offers
+        /// everything but 3.
         /// Internal inputs show their own title, which the desktop uses to open the internal
         /// input help.
         /// </summary>
@@ -316,7 +317,7 @@ namespace MileMex.EasySet.Core.Hardware.Input
 
             List<int> validOptions;
             if (BIOnly)
-                validOptions = new List<int> {0, 3};
+                validOptions = new List<int> {0, 1, 3};
             else if (Analog)
                 validOptions = new List<int> {0, 1, 2, 4, 7, 8};
             else

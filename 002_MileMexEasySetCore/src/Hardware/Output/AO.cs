@@ -245,11 +245,18 @@ namespace MileMex.EasySet.Core.Hardware.Output
             this.CopyValues(intermediate.overrideModeEnable, this.overrideModeEnable);
             this.CopyValues(intermediate.AOSetPoint, this.AOSetPoint);
             // With a manager, transmit limits are recomputed for the loaded source and input, and
-            // the manager is told this AO is inactive.
+            // the manager is told whether this AO is in use, as setSourceType does.
             if (uom != null)
             {
                 rangeChange();
-                uom.notifyInactiveAO(Index);
+                if (sourceType.enumIndex != 0)
+                {
+                    uom.notifyActiveAO(Index);
+                }
+                else
+                {
+                    uom.notifyInactiveAO(Index);
+                }
             }
         }
 
@@ -550,7 +557,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
         {
             // Validity is checked on alarmFor0 only, so both alarm points must keep identical
             // option lists.
-            if (!alarmFor0.validOptions.Contains(al) && al < alarmFor0.isOn.Length && al > 0)
+            if (!alarmFor0.validOptions.Contains(al) && al < alarmFor0.isOn.Length && al >= 0)
             {
                 alarmFor0.validOptions.Add(al);
                 alarmFor100.validOptions.Add(al);
@@ -559,7 +566,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
         }
         internal void alOff(int al)
         {
-            if (alarmFor0.validOptions.Contains(al) && al > 0)
+            if (alarmFor0.validOptions.Contains(al) && al >= 0)
             {
                 alarmFor0.validOptions.Remove(al);
                 // A removed alarm is also switched off in both lists so no disabled alarm stays

@@ -762,10 +762,10 @@ namespace MileMex.EasySet.Core.Hardware.Output
         {
             // Ignore invalid loops
             if ((!alarmOn.validOptions.Contains(al))
-                    && (al < alarmOn.isOn.Length) && al > 0)
+                    && (al < alarmOn.isOn.Length) && al >= 0)
             {
                 // Only alarmOn's list is checked. The two lists are kept in step because alOn and
-                // alOff always change both. Accepted values run from 1 to ALCount - 1.
+                // alOff always change both. Accepted values run from 0 to ALCount - 1.
                 alarmOn.validOptions.Add(al);
                 alarmOff.validOptions.Add(al);
             }
@@ -778,7 +778,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
         internal void alOff(int al)
         {
             // Ignore invalid loops
-            if (alarmOn.validOptions.Contains(al) && al > 0)
+            if (alarmOn.validOptions.Contains(al) && al >= 0)
             {
                 // Any flag set for the removed alarm is cleared as well, so no flag is left on for
                 // an alarm that is no longer offered.

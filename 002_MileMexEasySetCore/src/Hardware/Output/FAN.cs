@@ -404,7 +404,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
         internal void alOn(int al)
         {
             // Same numbering as AO and BO, which hear the same alarm notices.
-            if (!alarmOff.validOptions.Contains(al) && al < alarmOff.isOn.Length && al > 0)
+            if (!alarmOff.validOptions.Contains(al) && al < alarmOff.isOn.Length && al >= 0)
             {
                 alarmOff.validOptions.Add(al);
             }
@@ -416,7 +416,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
         /// <param name="al">An int representing the alarm to disable.</param>
         internal void alOff(int al)
         {
-            if (alarmOff.validOptions.Contains(al) && al > 0)
+            if (alarmOff.validOptions.Contains(al) && al >= 0)
             {
                 alarmOff.validOptions.Remove(al);
                 // A removed alarm is also switched off so no disabled alarm stays flagged.

@@ -671,7 +671,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
         {
             if (this.alm != null)
             {
-                this.alm.notifyActiveAO(index);
+                this.alm.notifyInactiveAO(index);
             }
         }
 
