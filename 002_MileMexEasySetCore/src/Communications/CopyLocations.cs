@@ -11,6 +11,17 @@ namespace MileMex.EasySet.Core.Communications
         EEPROM1AUTO = 0x83,
         EEPROM2 = 0x4,
         EEPROM3,
-        EEPROM4
+        EEPROM4,
+        /// <summary>
+        /// The places the desktop's copy lists name. ToController is the controller's running
+        /// configuration, RunTime; the others follow EEPROM4 as 7 to 12.
+        /// </summary>
+        ToController = RunTime,
+        ToControllerShadow = 0x7,
+        ToDisplay,
+        ToHardware,
+        ToSoftware,
+        ToCloudSaveFile,
+        ToLocalSaveFile
     }
 }

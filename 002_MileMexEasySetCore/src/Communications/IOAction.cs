@@ -9,6 +9,14 @@ namespace MileMex.EasySet.Core.Communications
         NewMeta,
         ReadMeta,
         RetainMeta,
-        TransferMeta
+        TransferMeta,
+        /// <summary>
+        /// The steps of the IP link's ReadOptions and WriteOptions follow as 5 to 9.
+        /// </summary>
+        WriteAndRead,
+        CopyReceived,
+        WaitForReceive,
+        Write,
+        CopyToSend
     }
 }
