@@ -79,6 +79,10 @@ public class ControllerServer
         catch (ObjectDisposedException)
         {
         }
+        catch (InvalidOperationException)
+        {
+            // Stop came before the first accept.
+        }
     }
 
     private void serve(TcpClient client)
