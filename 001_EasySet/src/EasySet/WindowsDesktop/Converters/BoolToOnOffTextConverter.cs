@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using MileMex.EasySet.Core.Properties;
-using MileMex.EasySet.Core.Services;
 
 namespace MileMex.EasySet.WindowsDesktop.Converters
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using MileMex.EasySet.WindowsDesktop.Models;
-using MileMex.EasySet.Core.CompanyBase;
 
 namespace MileMex.EasySet.WindowsDesktop.Helper
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;  
 using System.Windows;  
 using MileMex.EasySet.WindowsDesktop.ViewModel;  
-using MileMex.EasySet.Core.CompanyBase;  
   
 namespace MileMex.EasySet.WindowsDesktop.Models  
 {  

@@ -4,7 +4,6 @@ using Telerik.Windows;
 using Telerik.Windows.Controls;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
-using Microsoft.Practices.ServiceLocation;
 
 namespace MileMex.EasySet.WindowsDesktop.Views
 {

@@ -6,7 +6,6 @@ using MileMex.EasySet.WindowsDesktop.Controls;
 using MileMex.EasySet.WindowsDesktop.ViewModel;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
-using Microsoft.Practices.ServiceLocation;
 
 namespace MileMex.EasySet.WindowsDesktop.Views
 {

@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using GalaSoft.MvvmLight.Extras;
-using Microsoft.Practices.ServiceLocation;
-using MileMex.EasySet.Core.ViewModels;
 using MileMex.EasySet.WindowsDesktop.Models;
 
 namespace MileMex.EasySet.WindowsDesktop

@@ -1,13 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Data;
-using MileMex.EasySet.Core.Model;
-using MileMex.EasySet.Core.Model.Connectors;
-using MileMex.EasySet.Core.Model.Controllers;
-using MileMex.EasySet.Core.Model.Enums;
-using MileMex.EasySet.Core.Model.GlobalModuleControllers;
-using MileMex.EasySet.Core.Model.SetModuleControllers;
-using MileMex.EasySet.Core.Model.TrussModuleControllers;
 using MileMex.EasySet.WindowsDesktop.ViewModel;
 
 namespace MileMex.EasySet.WindowsDesktop.Converters

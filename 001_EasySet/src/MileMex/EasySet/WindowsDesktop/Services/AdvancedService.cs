@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using MileMex.EasySet.Core.Data;
 using MileMex.EasySet.Core.Hardware;
-using MileMex.EasySet.Core.Hardware.Wizard;
+using static MileMex.EasySet.Core.Hardware.Wizard;
 using MileMex.EasySet.WindowsDesktop.Extentions;
 using MileMex.EasySet.WindowsDesktop.Models;
 

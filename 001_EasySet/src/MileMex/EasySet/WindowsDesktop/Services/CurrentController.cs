@@ -403,11 +403,11 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                     pluginNameID = 4801;
                     htmlFile = "controller\\tcx2\\plugins-bacnet-ip.html";
                     break;
-                case Core.Hardware.Plugin.Plugins.Modbus_RTU:
+                case Core.Hardware.Plugin.Plugins.ModbusRTU:
                     pluginNameID = 4101;
                     htmlFile = "controller\\tcx2\\plugins-modbus-rtu.html";
                     break;
-                case Core.Hardware.Plugin.Plugins.ModbusIP:
+                case Core.Hardware.Plugin.Plugins.ModbusTCP:
                     pluginNameID = 4701;
                     htmlFile = "controller\\tcx2\\plugins-modbus-tcp.html";
                     break;

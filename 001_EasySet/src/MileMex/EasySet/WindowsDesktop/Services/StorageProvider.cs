@@ -8,11 +8,9 @@ using MileMex.EasySet.WindowsDesktop.ViewModel;
 using System.Xml;
 using GalaSoft.MvvmLight.Messaging;
 using MileMex.EasySet.WindowsDesktop.Models;
-using MileMex.EasySet.Core.Hardware.Communication;
 using System.Linq;
 using System.IO.Compression;
 using MileMex.EasySet.WindowsDesktop.Views;
-using MileMex.EasySet.WindowsDesktop.Helpers;
 
 namespace MileMex.EasySet.WindowsDesktop.Services
 {

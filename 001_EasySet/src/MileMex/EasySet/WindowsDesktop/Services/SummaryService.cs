@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using MileMex.EasySet.Core.Hardware;
 using MileMex.EasySet.WindowsDesktop.Models;
-using MileMex.EasySet.WindowsDesktop.ViewModels;
 
 namespace MileMex.EasySet.WindowsDesktop.Services
 {
@@ -57,22 +56,22 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                 switch (_currentItem.Point.GetType().Name)
                 {
                     case ("AO"):
-                        result = getLiveData(Objects.ANALOG_OUTPUT);
+                        result = getLiveData(Objects.AO);
                         break;
                     case ("BO"):
-                        result = getLiveData(Objects.BINARY_OUTPUT);
+                        result = getLiveData(Objects.BO);
                         break;
                     case ("CL"):
-                        result = getLiveData(Objects.LOOP);
+                        result = getLiveData(Objects.CL);
                         break;
                     case ("FAN"):
                         result = getLiveData(Objects.FAN);
                         break;
                     case ("UI"):
-                        result = getLiveData(Objects.UxI);
+                        result = getLiveData(Objects.UI);
                         break;
                     case ("VI"):
-                        result = getLiveData(Objects.VxI);
+                        result = getLiveData(Objects.VI);
                         break;
                 }
             }
@@ -90,22 +89,22 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                 switch (_currentItem.Point.GetType().Name)
                 {
                     case ("AO"):
-                        reset(Objects.ANALOG_OUTPUT);
+                        reset(Objects.AO);
                         break;
                     case ("BO"):
-                        reset(Objects.BINARY_OUTPUT);
+                        reset(Objects.BO);
                         break;
                     case ("CL"):
-                        reset(Objects.LOOP);
+                        reset(Objects.CL);
                         break;
                     case ("FAN"):
                         reset(Objects.FAN);
                         break;
                     case ("UI"):
-                        reset(Objects.UxI);
+                        reset(Objects.UI);
                         break;
                     case ("VI"):
-                        reset(Objects.VxI);
+                        reset(Objects.VI);
                         break;
                 }
             }

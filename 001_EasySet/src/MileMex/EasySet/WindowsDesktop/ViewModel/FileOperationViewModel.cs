@@ -636,14 +636,14 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
             var currentConn = CurrentController.ContentController.VectorComms.Connection;
             switch (currentConn.Type)
             {
-                case ConnectionType.NoConnection:
+                case ConnectionType.NotConnected:
                     break;
-                case ConnectionType.USB:
+                case ConnectionType.Serial:
                     // Writes the backing field directly, so the sub list is not rebuilt and no
                     // change is raised.
                     _SelectedConnectionItem = _ConnectionList[0];
                     break;
-                case ConnectionType.ETHERNET:
+                case ConnectionType.TCP:
                     _SelectedConnectionItem = _ConnectionList[1];
                     _IPAddress = currentConn.GetAddress();
                     break;
@@ -702,14 +702,14 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
                 // address is not in the list the selection becomes null.
                 if (SelectedSubConnectionItem != null)
                 {
-                    if (CurrentController.ContentController.VectorComms.Connection.Type == ConnectionType.USB)
+                    if (CurrentController.ContentController.VectorComms.Connection.Type == ConnectionType.Serial)
                     {
                         //Find USB Port
                         var currentPort = CurrentController.ContentController.VectorComms.Connection.GetAddress();
 
                         SelectedSubConnectionItem = _SubConnectionList.FirstOrDefault(c => c.Value == currentPort);
                     }
-                    else if (CurrentController.ContentController.VectorComms.Connection.Type == ConnectionType.ETHERNET)
+                    else if (CurrentController.ContentController.VectorComms.Connection.Type == ConnectionType.TCP)
                     {
                         var currentPort = CurrentController.ContentController.VectorComms.Connection.GetAddress();
                         SelectedSubConnectionItem = _SubConnectionList.FirstOrDefault(c => c.Value == currentPort);
@@ -1168,11 +1168,11 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
 
             // Sub items carry the key of their parent type, so "1" means Ethernet and anything
             // else is treated as USB.
-            var connectionType = SelectedSubConnectionItem.Key == "1" ? ConnectionType.ETHERNET : ConnectionType.USB;
+            var connectionType = SelectedSubConnectionItem.Key == "1" ? ConnectionType.TCP : ConnectionType.Serial;
             var address = "";
             // For Ethernet the address comes from the text box, not the sub item, because the sub
             // item holds the address as it was when the list was built.
-            if (connectionType == ConnectionType.ETHERNET)
+            if (connectionType == ConnectionType.TCP)
             {
                 address = IPAddress;
             }
@@ -1206,11 +1206,11 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
                 // A code with no such resource yields a null message.
                 if (resultNumber == -1)
                 {
-                    if (connectionType == ConnectionType.USB)
+                    if (connectionType == ConnectionType.Serial)
                     {
                         getTranslateDataKey = "_90";
                     }
-                    else if (connectionType == ConnectionType.ETHERNET)
+                    else if (connectionType == ConnectionType.TCP)
                     {
                         getTranslateDataKey = "_92";
                     }
@@ -1221,11 +1221,11 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
                 }
                 else if (resultNumber == 95 || resultNumber == 96)
                 {
-                    if (connectionType == ConnectionType.USB)
+                    if (connectionType == ConnectionType.Serial)
                     {
                         getTranslateDataKey = "_710";
                     }
-                    else if (connectionType == ConnectionType.ETHERNET)
+                    else if (connectionType == ConnectionType.TCP)
                     {
                         getTranslateDataKey = "_711";
                     }
@@ -1333,7 +1333,7 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
 
             // Only an Ethernet link carries an address the IP box can show; for USB the field
             // keeps its default of 192.168.4.1.
-            if (CurrentController.ContentController.VectorComms.GetControllerConnected() && CurrentController.ContentController.VectorComms.Connection.Type == ConnectionType.ETHERNET)
+            if (CurrentController.ContentController.VectorComms.GetControllerConnected() && CurrentController.ContentController.VectorComms.Connection.Type == ConnectionType.TCP)
             {
                 IPAddress = CurrentController.ContentController.VectorComms.Connection.GetAddress();
             }

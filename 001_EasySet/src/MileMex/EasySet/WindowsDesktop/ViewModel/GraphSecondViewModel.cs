@@ -694,22 +694,22 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
             switch (type)
             {
                 case ("AO"):
-                    data = AddGraph(Objects.Analog, objects[objIndex].Index);
+                    data = AddGraph(Objects.AO, objects[objIndex].Index);
                     break;
                 case ("BO"):
-                    data = AddGraph(Objects.Digital, objects[objIndex].Index);
+                    data = AddGraph(Objects.BO, objects[objIndex].Index);
                     break;
                 case ("CL"):
-                    data = AddGraph(Objects.ControLoops, objects[objIndex].Index);
+                    data = AddGraph(Objects.CL, objects[objIndex].Index);
                     break;
                 case ("FAN"):
-                    data = AddGraph(Objects.FanAdjustment, objects[objIndex].Index);
+                    data = AddGraph(Objects.FAN, objects[objIndex].Index);
                     break;
                 case ("UI"):
-                    data = AddGraph(Objects.UniversalInput, objects[objIndex].Index);
+                    data = AddGraph(Objects.UI, objects[objIndex].Index);
                     break;
                 case ("VI"):
-                    data = AddGraph(Objects.Valve, objects[objIndex].Index);
+                    data = AddGraph(Objects.VI, objects[objIndex].Index);
                     break;
             }
 
@@ -806,22 +806,22 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
                     switch (objects[i].GetType().Name)
                     {
                         case ("AO"):
-                            dat = AddMostRecent(Objects.Analog, objects[i].Index);
+                            dat = AddMostRecent(Objects.AO, objects[i].Index);
                             break;
                         case ("BO"):
-                            dat = AddMostRecent(Objects.Digital, objects[i].Index);
+                            dat = AddMostRecent(Objects.BO, objects[i].Index);
                             break;
                         case ("CL"):
-                            dat = AddMostRecent(Objects.ControLoops, objects[i].Index);
+                            dat = AddMostRecent(Objects.CL, objects[i].Index);
                             break;
                         case ("FAN"):
-                            dat = AddMostRecent(Objects.FanAdjustment, objects[i].Index);
+                            dat = AddMostRecent(Objects.FAN, objects[i].Index);
                             break;
                         case ("UI"):
-                            dat = AddMostRecent(Objects.UniversalInput, objects[i].Index);
+                            dat = AddMostRecent(Objects.UI, objects[i].Index);
                             break;
                         case ("VI"):
-                            dat = AddMostRecent(Objects.Valve, objects[i].Index);
+                            dat = AddMostRecent(Objects.VI, objects[i].Index);
                             break;
                     }
                     // A sample whose time is not after the year 2000 (such as a default DateTime)

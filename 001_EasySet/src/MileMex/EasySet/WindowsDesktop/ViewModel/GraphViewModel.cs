@@ -572,22 +572,22 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
             switch(objects[objIndex].GetType().Name)
             {
                 case "AO":
-                    dataGraph = AddGraph(Objects.AnalogueOutput, objects[objIndex].Index);
+                    dataGraph = AddGraph(Objects.AO, objects[objIndex].Index);
                     break;
                 case "BO":
-                    dataGraph = AddGraph(Objects.DigitalOutput, objects[objIndex].Index);
+                    dataGraph = AddGraph(Objects.BO, objects[objIndex].Index);
                     break;
                 case "CL":
-                    dataGraph = AddGraph(Objects.CommandLoop, objects[objIndex].Index);
+                    dataGraph = AddGraph(Objects.CL, objects[objIndex].Index);
                     break;
                 case "FAN":
-                    dataGraph = AddGraph(Objects.Fan, objects[objIndex].Index);
+                    dataGraph = AddGraph(Objects.FAN, objects[objIndex].Index);
                     break;
                 case "UI":
-                    dataGraph = AddGraph(Objects.UniversalInput, objects[objIndex].Index);
+                    dataGraph = AddGraph(Objects.UI, objects[objIndex].Index);
                     break;
                 case "VI":
-                    dataGraph = AddGraph(Objects.VisualInput, objects[objIndex].Index);
+                    dataGraph = AddGraph(Objects.VI, objects[objIndex].Index);
                     break;
             }
 
@@ -680,22 +680,22 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
                     switch (objects[i].GetType().Name)
                     {
                         case "AO":
-                            dataPoint = AddMostRecent(Objects.AnalogueOutput, objects[i].Index);
+                            dataPoint = AddMostRecent(Objects.AO, objects[i].Index);
                             break;
                         case "BO":
-                            dataPoint = AddMostRecent(Objects.DigitalOutput, objects[i].Index);
+                            dataPoint = AddMostRecent(Objects.BO, objects[i].Index);
                             break;
                         case "CL":
-                            dataPoint = AddMostRecent(Objects.CommandLoop, objects[i].Index);
+                            dataPoint = AddMostRecent(Objects.CL, objects[i].Index);
                             break;
                         case "FAN":
-                            dataPoint = AddMostRecent(Objects.Fan, objects[i].Index);
+                            dataPoint = AddMostRecent(Objects.FAN, objects[i].Index);
                             break;
                         case "UI":
-                            dataPoint = AddMostRecent(Objects.UniversalInput, objects[i].Index);
+                            dataPoint = AddMostRecent(Objects.UI, objects[i].Index);
                             break;
                         case "VI":
-                            dataPoint = AddMostRecent(Objects.VisualInput, objects[i].Index);
+                            dataPoint = AddMostRecent(Objects.VI, objects[i].Index);
                             break;
                     }
                     // A reading whose year is 2000 or earlier is not plotted, which includes a
