@@ -189,7 +189,7 @@ namespace MileMex.EasySet.Core.Communications
         /// The default profile of the controller's product type with its firmware, or null when
         /// no controller answers or its type has no profile.
         /// </summary>
-        internal HardwareBuilder ControllerBuilder()
+        public HardwareBuilder ControllerBuilder()
         {
             byte[] known = identity;
             HardwareBuilder defaults = known == null ? null : HardwareBuilder.HardwareDefaults.FirstOrDefault(b => b.GetProductType() == known[0]);

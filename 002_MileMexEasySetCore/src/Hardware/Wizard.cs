@@ -23,6 +23,10 @@ namespace MileMex.EasySet.Core.Hardware
 
         public Step[] AdvancedSteps;
         protected Step[] wizardSteps;
+        /// <summary>
+        /// The guided steps, for reading; a wizard without guided steps gives an empty array.
+        /// </summary>
+        public Step[] WizardSteps { get { return wizardSteps ?? new Step[0]; } }
         public int CurrentStep;
         protected List<int> stepHistory;
         public bool result;

@@ -9,6 +9,6 @@ namespace MileMex.EasySet.WindowsDesktop.Models
 
         public string Name { get; set; }
 
-        public string Calture { get; set; }
+        public string Culture { get; set; }
     }
 }
