@@ -1,5 +1,7 @@
+using System.IO;
 using System.Linq;
 using System.Windows;
+using MileMex.EasySet.Core.Hardware;
 using MileMex.EasySet.WindowsDesktop.Models;
 using MileMex.EasySet.WindowsDesktop.Services;
 
@@ -7,7 +9,8 @@ namespace MileMex.EasySet.WindowsDesktop
 {
     /// <summary>
     /// The start of the program: the point lists of the default controller and the pages of the
-    /// navigation tree, then MainWindow. A file given on the command line is opened.
+    /// navigation tree, the template folders, then MainWindow. A file given on the command line
+    /// is opened.
     /// </summary>
     public partial class App : Application
     {
@@ -18,6 +21,17 @@ namespace MileMex.EasySet.WindowsDesktop
             // The static constructor of CurrentController creates the default TCX2 model but not
             // its lists.
             CurrentController.FillLists();
+
+            // The template popups list and write the shipped (Default) and the user's templates of
+            // each controller model and of each kind of single point.
+            var templateFolders = HardwareBuilder.HardwareDefaults.Select(b => "TCX2\\" + b.GetProductType())
+                .Concat(new[] { "Input", "VirtualInput", "UserParameters", "ControlLoop", "AnalogOutput", "BinaryOutput", "Fan",
+                    "Alarm", "TimeSchedule", "Plugin", "FU1", "FU2", "FU3", "FU4", "FU5" }.Select(kind => "Single\\" + kind));
+            foreach (string folder in templateFolders)
+            {
+                Directory.CreateDirectory(Path.Combine(StorageProvider.TemplatesFolder, folder, "Default"));
+                Directory.CreateDirectory(Path.Combine(StorageProvider.TemplatesFolder, folder, "User"));
+            }
 
             // One page per Id the code opens or TreeTemplateSelector maps; the program page lists
             // the points of the open program.

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using GalaSoft.MvvmLight.Messaging;
 using MileMex.EasySet.WindowsDesktop.Models;
 using MileMex.EasySet.WindowsDesktop.ViewModel;
 
@@ -76,6 +77,14 @@ namespace MileMex.EasySet.WindowsDesktop.Views
                 return;
             }
             Details.AdvancedService.ChangeValue(item.StepIndex, item.SetupItemValue);
+        }
+
+        /// <summary>
+        /// Opens the single template popup named by the button's Tag for the selected point.
+        /// </summary>
+        private void TemplateButton_Click(object sender, RoutedEventArgs e)
+        {
+            Messenger.Default.Send(new NotificationMessage((string)((Button)sender).Tag));
         }
     }
 }

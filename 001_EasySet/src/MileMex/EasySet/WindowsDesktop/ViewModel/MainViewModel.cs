@@ -134,6 +134,17 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
                 case "ControllerTemplateSavePopup":
                     OnUiThread(() => ShowPopup(new PopupViewModel { PopupType = PopupType.ControllerTemplateSavePopup }));
                     break;
+                case "ControllerTemplateLoadSinglePopup":
+                    OnUiThread(() => ShowPopup(new PopupViewModel { PopupType = PopupType.ControllerTemplateLoadSinglePopup }));
+                    break;
+                case "ControllerTemplateSaveSinglePopup":
+                    OnUiThread(() => ShowPopup(new PopupViewModel { PopupType = PopupType.ControllerTemplateSaveSinglePopup }));
+                    break;
+                // The version popups have no PopupType: they show the template of their own name.
+                case "OpenVersionChangePopup":
+                case "MatchControllerVersionPopup":
+                    OnUiThread(() => ShowPopup(new PopupViewModel(), msg.Notification));
+                    break;
                 case "OpenNexCloudPopup":
                     OnUiThread(() => ShowPopup(new PopupViewModel { PopupType = PopupType.NexCloudPopup }));
                     break;
@@ -158,12 +169,18 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
 
         /// <summary>
         /// Shows the popup modally; returns when it is closed. A popup already open is closed first.
+        /// A template key shows that template of MainWindow instead of the one of the PopupType.
         /// </summary>
-        private void ShowPopup(PopupViewModel popupViewModel)
+        private void ShowPopup(PopupViewModel popupViewModel, string templateKey = null)
         {
             ClosePopup();
 
             var popup = new PopupView { DataContext = popupViewModel };
+            if (templateKey != null)
+            {
+                popup.ConfirmParent.ContentTemplateSelector = null;
+                popup.ConfirmParent.ContentTemplate = (DataTemplate)Application.Current.MainWindow.FindResource(templateKey);
+            }
             _popup = popup;
             popup.ShowDialog();
             if (_popup == popup)
