@@ -14,6 +14,8 @@ namespace MileMex.EasySet.WindowsDesktop.Views
     /// </summary>
     public partial class ProgramItemDetailsView : UserControl
     {
+        private bool _changing;
+
         public ProgramItemDetailsView()
         {
             InitializeComponent();
@@ -29,6 +31,8 @@ namespace MileMex.EasySet.WindowsDesktop.Views
         /// </summary>
         private void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            TemplateButtons.Visibility = ProgramLocator.SelectedProgramItem != null && ProgramLocator.SelectedProgramItem.PropgramItemDetails == Details
+                ? Visibility.Visible : Visibility.Collapsed;
             ShowTab();
         }
 
@@ -72,11 +76,20 @@ namespace MileMex.EasySet.WindowsDesktop.Views
         private void Editor_ValueChanged(object sender, RoutedEventArgs e)
         {
             var item = (sender as ContentControl)?.Content as SetupBaseItemModel;
-            if (item == null || Details == null)
+            if (item == null || Details == null || _changing)
             {
                 return;
             }
-            Details.AdvancedService.ChangeValue(item.StepIndex, item.SetupItemValue);
+            // The change re-reads the list, whose new options raise SelectionChanged here again.
+            _changing = true;
+            try
+            {
+                Details.AdvancedService.ChangeValue(item.StepIndex, item.SetupItemValue);
+            }
+            finally
+            {
+                _changing = false;
+            }
         }
 
         /// <summary>

@@ -1270,7 +1270,7 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
                 GraphSecondViewModel.resetRequested = true;
 
                 CurrentController.ContentController.VectorComms.ChangeConnection(new NoConnection());
-                IsLockable = ConnectionModel.IsLockable;
+                ConnectionChanged(null, EventArgs.Empty);
                 MainViewModel.updateVersioningDisplay();
 
                 RaisePropertyChanged("IsConnected");

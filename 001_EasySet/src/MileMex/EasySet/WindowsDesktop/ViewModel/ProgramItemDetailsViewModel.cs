@@ -31,6 +31,9 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
             _currentItem = CurrentController.GetAllItems().First(c => c.Id == id);
             AdvancedService = new AdvancedService(id);
             WizardService = new WizardService(id);
+            // A changed value can change the limits and options of the other parameters, which
+            // both tabs then show.
+            AdvancedService.OnCollectionChanged += (sender, e) => AdvancedService.UpdateAdvancedList();
         }
 
         #endregion
