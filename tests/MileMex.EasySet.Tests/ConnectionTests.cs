@@ -50,5 +50,9 @@ public class ConnectionTests
         Assert.Equal(95, link.ErrorCode);
         Assert.Null(link.GetData("ID"));
         Assert.Equal(97, link.ErrorCode);
+
+        var serial = new SerialConnection("/dev/ttyEasySetNone");
+        Assert.False(serial.Connect());
+        Assert.Equal(95, serial.GetLastErrorMessage());
     }
 }
