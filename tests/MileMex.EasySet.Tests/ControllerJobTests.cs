@@ -94,6 +94,8 @@ public class ControllerJobTests : IDisposable
         Assert.True(read.upm.Equals(model.upm));
         Assert.True(read.pm.Equals(model.pm));
         Assert.Equal(80, read.uom.aos[0].getMaximumHeatOutput().value);
+        Assert.True(controller.LoadXML(read.GetXDocument()));
+        Assert.False(controller.ChangesMade());
     }
 
     [Fact]
