@@ -19,28 +19,9 @@ namespace MileMex.EasySet.WindowsDesktop.Models
 
         private const string HomeHtmlPath = "home.html";
 
-        private readonly string _htmlPath;
         private string _text;
         private ObservableCollection<ProgramItem> _items;
         private bool _isSelected;
-
-        #endregion
-
-        #region Construct
-
-        /// <summary>
-        /// A page whose help is the home page.
-        /// </summary>
-        public TreeItemModel()
-        {
-            _htmlPath = HomeHtmlPath;
-        }
-
-        /// <param name="htmlPath">The help page of the tree item, relative to the help folder.</param>
-        public TreeItemModel(string htmlPath)
-        {
-            _htmlPath = htmlPath;
-        }
 
         #endregion
 
@@ -98,9 +79,12 @@ namespace MileMex.EasySet.WindowsDesktop.Models
             return Text + RouteSeparator + subRoute;
         }
 
+        /// <summary>
+        /// A page's help is the home page; the points under it have their own.
+        /// </summary>
         public string GetHtmlPath()
         {
-            return _htmlPath;
+            return HomeHtmlPath;
         }
 
         #endregion
