@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using MileMex.EasySet.WindowsDesktop.Models;
@@ -30,13 +29,12 @@ namespace MileMex.EasySet.WindowsDesktop.Services
         #region Constructor
 
         /// <summary>
-        /// Throws InvalidOperationException if no item has this id, because First does not return
-        /// null.
+        /// The wizard tab of currentItem, whose advanced tab advancedService serves.
         /// </summary>
-        public WizardService(Guid id)
+        public WizardService(ProgramItem currentItem, AdvancedService advancedService)
         {
-            _currentItem = CurrentController.GetAllItems().First(c => c.Id == id);
-            _advancedService = new AdvancedService(id);
+            _currentItem = currentItem;
+            _advancedService = advancedService;
         }
 
         #endregion

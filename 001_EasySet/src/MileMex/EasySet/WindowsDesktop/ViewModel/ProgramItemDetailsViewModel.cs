@@ -30,7 +30,7 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
         {
             _currentItem = CurrentController.GetAllItems().First(c => c.Id == id);
             AdvancedService = new AdvancedService(id);
-            WizardService = new WizardService(id);
+            WizardService = new WizardService(_currentItem, AdvancedService);
             // A changed value can change the limits and options of the other parameters, which
             // both tabs then show.
             AdvancedService.OnCollectionChanged += (sender, e) => AdvancedService.UpdateAdvancedList();
