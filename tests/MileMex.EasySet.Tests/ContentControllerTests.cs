@@ -126,6 +126,14 @@ public class ContentControllerTests
 
         Assert.Equal(7, controller.Current.GetFirmwareMinor());
         Assert.True(controller.Current.uim.Equals(new HardwareModel(saved, true).uim));
+
+        // The program's first model and one without outputs convert, and no conversion reaches a later new program.
+        var start = new ContentController();
+        start.CreateHardware(new HardwareBuilder().ProductSeries(Hardware.ProductSeries.TCX2));
+        start.ConvertFirmwareVersion(new[] { 1, 4, 0 });
+        Create(1).ConvertFirmwareVersion(new[] { 1, 4, 0 });
+        Create(0).ConvertFirmwareVersion(new[] { 1, 4, 0 });
+        Assert.Equal(7, Create(0).Current.GetFirmwareMinor());
     }
 
     [Fact]

@@ -79,6 +79,7 @@ namespace MileMex.EasySet.Core.Hardware
 
             // Must come after all managers exist; each setter stores a peer created above.
             setupConnections();
+            PointCollection.Hardware = this;
         }
 
         /// <summary>
