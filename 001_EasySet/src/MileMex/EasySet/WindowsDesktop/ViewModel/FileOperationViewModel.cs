@@ -639,14 +639,18 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
                 case ConnectionType.NotConnected:
                     break;
                 case ConnectionType.Serial:
-                    // Writes the backing field directly, so the sub list is not rebuilt and no
-                    // change is raised.
                     _SelectedConnectionItem = _ConnectionList[0];
                     break;
                 case ConnectionType.TCP:
                     _SelectedConnectionItem = _ConnectionList[1];
                     _IPAddress = currentConn.GetAddress();
                     break;
+            }
+            // The present link's type and address are shown as chosen.
+            if (currentConn.Type == ConnectionType.Serial || currentConn.Type == ConnectionType.TCP)
+            {
+                SubConnectionList = GetSubConnectionList(_SelectedConnectionItem.Key);
+                SelectedSubConnectionItem = _SubConnectionList.FirstOrDefault(c => c.Value == currentConn.GetAddress());
             }
         }
 
