@@ -68,12 +68,20 @@ public class ContentControllerTests
     }
 
     [Fact]
-    public void AnEditIsAChangeAndAWrongRootIsRefused()
+    public void ANameAndNotesAreChangesThatLoadBackAndAWrongRootIsRefused()
     {
         var controller = Create(0);
         controller.SaveXML();
         controller.Current.alm.als[0].SetName("Boiler");
         Assert.True(controller.ChangesMade());
+        controller.SaveXML();
+        controller.Current.alm.als[0].SetNotes("Checked in May");
+        Assert.True(controller.ChangesMade());
+
+        var loaded = new ContentController();
+        Assert.True(loaded.LoadXML(controller.SaveXML()));
+        Assert.Equal("Boiler", loaded.Current.alm.als[0].GetName());
+        Assert.Equal("Checked in May", loaded.Current.alm.als[0].GetNotes());
 
         Assert.False(new ContentController().LoadXML(new XDocument(new XElement("UIManager"))));
     }

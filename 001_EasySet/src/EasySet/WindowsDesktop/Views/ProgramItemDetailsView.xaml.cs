@@ -7,8 +7,8 @@ using MileMex.EasySet.WindowsDesktop.ViewModel;
 namespace MileMex.EasySet.WindowsDesktop.Views
 {
     /// <summary>
-    /// The wizard and advanced tabs of a program item. The first tab of the control is the view
-    /// model's wizard tab (1), the second its advanced tab (2). The lists come from the item's
+    /// The summary, wizard and advanced tabs of a program item, in the view model's tab order
+    /// (0, 1, 2). The summary comes from the item's SummaryService, the lists from its
     /// WizardService and AdvancedService, and an edited parameter is written to the point through
     /// AdvancedService.ChangeValue by its StepIndex.
     /// </summary>
@@ -50,7 +50,7 @@ namespace MileMex.EasySet.WindowsDesktop.Views
 
         /// <summary>
         /// Opening a tab rebuilds its list from the point (CurrentTabIndex does that), and the
-        /// list of the open tab is shown.
+        /// open tab shows the point's summary or its list.
         /// </summary>
         private void ShowTab()
         {
@@ -58,8 +58,14 @@ namespace MileMex.EasySet.WindowsDesktop.Views
             {
                 return;
             }
-            Details.CurrentTabIndex = Tabs.SelectedIndex + 1;
+            Details.CurrentTabIndex = Tabs.SelectedIndex;
             if (Tabs.SelectedIndex == 0)
+            {
+                SubNameBox.Text = Details.SummaryService.SubName;
+                NotesBox.Text = Details.SummaryService.GetNote();
+                LiveValues.DataContext = Details.SummaryService.GetLiveData();
+            }
+            else if (Tabs.SelectedIndex == 1)
             {
                 WizardList.ItemsSource = Details.WizardService.GetWizardCollection();
             }
@@ -71,7 +77,9 @@ namespace MileMex.EasySet.WindowsDesktop.Views
 
         /// <summary>
         /// Runs when an editor of the highlighted parameter is left, picks an option or is
-        /// ticked; the value the editor wrote to the model is then checked and written.
+        /// ticked; the value the editor wrote to the model is then checked and written. A value
+        /// taken can change the kind, limits and options of the other parameters, so the open
+        /// list is then built again; a refused one stays in the list, marked.
         /// </summary>
         private void Editor_ValueChanged(object sender, RoutedEventArgs e)
         {
@@ -85,11 +93,45 @@ namespace MileMex.EasySet.WindowsDesktop.Views
             try
             {
                 Details.AdvancedService.ChangeValue(item.StepIndex, item.SetupItemValue);
+                if (item.IsValid)
+                {
+                    ShowTab();
+                }
             }
             finally
             {
                 _changing = false;
             }
+        }
+
+        /// <summary>
+        /// An empty name is ignored by ChangeSubName; the box then shows the name kept.
+        /// </summary>
+        private void SubNameBox_LostFocus(object sender, RoutedEventArgs e)
+        {
+            Details.SummaryService.ChangeSubName(SubNameBox.Text);
+            SubNameBox.Text = Details.SummaryService.SubName;
+        }
+
+        private void NotesBox_LostFocus(object sender, RoutedEventArgs e)
+        {
+            Details.SummaryService.SetNote(NotesBox.Text);
+        }
+
+        private void ResetLiveData_Click(object sender, RoutedEventArgs e)
+        {
+            Details.SummaryService.ResetLiveData();
+            LiveValues.DataContext = Details.SummaryService.GetLiveData();
+        }
+
+        private void StartLiveData_Click(object sender, RoutedEventArgs e)
+        {
+            Details.SummaryService.StartLiveData();
+        }
+
+        private void StopLiveData_Click(object sender, RoutedEventArgs e)
+        {
+            Details.SummaryService.StopLiveData();
         }
 
         /// <summary>

@@ -7,7 +7,8 @@ using MileMex.EasySet.WindowsDesktop.Services;
 namespace MileMex.EasySet.WindowsDesktop.ViewModel
 {
     /// <summary>
-    /// The tabs of one program item: tab 1 is the wizard, tab 2 the advanced parameter list.
+    /// The tabs of one program item: tab 0 is the point's summary, tab 1 the wizard, tab 2 the
+    /// advanced parameter list.
     /// </summary>
     public class ProgramItemDetailsViewModel : ViewModelBase
     {
@@ -29,11 +30,9 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
         public ProgramItemDetailsViewModel(Guid id)
         {
             _currentItem = CurrentController.GetAllItems().First(c => c.Id == id);
+            SummaryService = new SummaryService(id);
             AdvancedService = new AdvancedService(id);
             WizardService = new WizardService(_currentItem, AdvancedService);
-            // A changed value can change the limits and options of the other parameters, which
-            // both tabs then show.
-            AdvancedService.OnCollectionChanged += (sender, e) => AdvancedService.UpdateAdvancedList();
         }
 
         #endregion
@@ -63,9 +62,19 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
             }
         }
 
+        public SummaryService SummaryService { get; }
+
         public WizardService WizardService { get; }
 
         public AdvancedService AdvancedService { get; }
+
+        /// <summary>
+        /// True where the summary shows the point's live values.
+        /// </summary>
+        public bool LiveDataEnable
+        {
+            get { return _currentItem.LiveDataEnable; }
+        }
 
         #endregion
 
