@@ -502,7 +502,7 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
 
             foreach (var a in CurrentController.Inputs)
             {
-                // Inputs whose names hold "SI", "UI" or "DI" all go in the UI list; "VI" inputs go
+                // Inputs whose names hold "SI", "UI", "DI" or "AI" all go in the UI list; "VI" inputs go
                 // in their own list. A name matching none is not offered.
                 if (a.Name.Contains("SI"))
                 {
@@ -513,6 +513,10 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
                     UI.Add(a);
                 }
                 else if (a.Name.Contains("DI"))
+                {
+                    UI.Add(a);
+                }
+                else if (a.Name.Contains("AI"))
                 {
                     UI.Add(a);
                 }

@@ -380,8 +380,8 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
             // Fill the Type box with new items
             FillType();
 
-            // Inputs are sorted by substrings of their name; a name containing none of SI, UI, DI
-            // or VI is left out. SI and DI inputs share the UI list.
+            // Inputs are sorted by substrings of their name; a name containing none of SI, UI, DI,
+            // AI or VI is left out. SI, DI and AI inputs share the UI list.
             foreach (ProgramItem Item in CurrentController.Inputs)
             {
                 if (Item.Name.Contains("SI"))
@@ -394,6 +394,10 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
                     UI.Add(Item);
                 }
                 else if (Item.Name.Contains("DI"))
+                {
+                    UI.Add(Item);
+                }
+                else if (Item.Name.Contains("AI"))
                 {
                     UI.Add(Item);
                 }
