@@ -639,18 +639,18 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
                 case ConnectionType.NotConnected:
                     break;
                 case ConnectionType.Serial:
-                    _SelectedConnectionItem = _ConnectionList[0];
+                    SelectedConnectionItem = _ConnectionList[0];
                     break;
                 case ConnectionType.TCP:
-                    _SelectedConnectionItem = _ConnectionList[1];
+                    // Before the type, whose sub list is built from the address.
                     _IPAddress = currentConn.GetAddress();
+                    SelectedConnectionItem = _ConnectionList[1];
                     break;
             }
-            // The present link's type and address are shown as chosen.
+            // The present link's address is shown as chosen.
             if (currentConn.Type == ConnectionType.Serial || currentConn.Type == ConnectionType.TCP)
             {
-                SubConnectionList = GetSubConnectionList(_SelectedConnectionItem.Key);
-                SelectedSubConnectionItem = _SubConnectionList.FirstOrDefault(c => c.Value == currentConn.GetAddress());
+                SelectedSubConnectionItem = SubConnectionList.FirstOrDefault(c => c.Value == currentConn.GetAddress());
             }
         }
 
