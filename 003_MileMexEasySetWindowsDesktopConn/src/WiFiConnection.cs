@@ -36,12 +36,12 @@ namespace MileMex.EasySet.WindowsDesktop.Connections
             },
             new CommsOption()
             {
-                Action = IOAction.CopyReceived,
+                Action = IOAction.WaitForReceive,
                 LanguageIndex = -1
             },
             new CommsOption()
             {
-                Action = IOAction.WaitForReceive,
+                Action = IOAction.CopyReceived,
                 LanguageIndex = -1
             },
         };
@@ -64,6 +64,8 @@ namespace MileMex.EasySet.WindowsDesktop.Connections
         {
             // Reports itself as a TCP network link so shared code handles it as one.
             this.Type = ConnectionType.TCP;
+            base.ReadOptions = this.ReadOptions;
+            base.WriteOptions = this.WriteOptions;
         }
 
         /// <summary>

@@ -18,6 +18,8 @@ public class ConnectionTests
         {
             var link = new WiFiConnection();
             Assert.Equal(ConnectionType.TCP, link.Type);
+            Assert.Equal(new[] { IOAction.WriteAndRead, IOAction.WaitForReceive, IOAction.CopyReceived },
+                ((Connection)link).ReadOptions.Select(o => o.Action));
             Assert.True(link.SetAddress("127.0.0.1:" + port));
             Assert.True(link.Connect());
             Assert.True(link.IsConnected());

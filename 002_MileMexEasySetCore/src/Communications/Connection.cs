@@ -24,8 +24,8 @@ namespace MileMex.EasySet.Core.Communications
         /// unless a new error was set in between.
         /// </summary>
         public int ErrorCode { get { var error = this.errorCode; this.ErrorCode = -1; return error; } set { this.errorCode = value; } }
-        public readonly CommsOption[] ReadOptions;
-        public readonly CommsOption[] WriteOptions;
+        public CommsOption[] ReadOptions;
+        public CommsOption[] WriteOptions;
         public abstract bool Connect();
         public abstract bool Disconnect();
         public abstract byte[] GetData(string address);
@@ -40,8 +40,8 @@ namespace MileMex.EasySet.Core.Communications
     public class NoConnection : Connection
     {
         /// <summary>
-        /// These are new fields that hide the base ReadOptions and WriteOptions. Code holding a
-        /// Connection reference sees the base fields instead.
+        /// These new fields hide the base ReadOptions and WriteOptions; the constructor hands them
+        /// to the base fields, so code holding a Connection reference sees the same steps.
         /// </summary>
         public readonly CommsOption[] ReadOptions = {new CommsOption()
                                                         { Action = IOAction.None,
@@ -56,6 +56,8 @@ namespace MileMex.EasySet.Core.Communications
         public NoConnection() : base()
         {
             Type = ConnectionType.NotConnected;
+            base.ReadOptions = this.ReadOptions;
+            base.WriteOptions = this.WriteOptions;
             this.LangIndex = 4000; //Not connected.
             this.HelpIndex = 4001;
             // Set at construction so the first error read reports 97 before any call is made.
