@@ -28,6 +28,11 @@ public class LiveDataHolderTests
         Assert.Equal(-3, holder.GetMax().Value);
         Assert.Equal(-3, holder.GetAverage());
         Assert.Single(holder.GetAll());
+
+        // An empty history leaves the holder empty.
+        holder.AddAll(new float[0]);
+        Assert.Empty(holder.GetAll());
+        Assert.Equal(0, holder.GetAverage());
     }
 
     [Fact]

@@ -43,6 +43,17 @@ public class PluginTests
         Assert.Equal(type, loaded.plugin.type);
         Assert.True(loaded.Equals(manager));
         Assert.Contains(value.ToString(), loaded.ToString());
+
+        if (type == Plugins.ModbusTCP)
+        {
+            // The access point and the storage values count as changes too.
+            var tcp = new ModbusTCP();
+            Assert.True(tcp.setStorage4(0));
+            Assert.False(tcp.Equals(new ModbusTCP()));
+            tcp = new ModbusTCP();
+            Assert.True(tcp.setAccessPoint(1));
+            Assert.False(tcp.Equals(new ModbusTCP()));
+        }
     }
 
     [Fact]
@@ -71,6 +82,20 @@ public class PluginTests
         Assert.Equal(0, bacnetFails + modbusFails);
         Assert.IsType<BACnetMSTP>(fromBACnet.plugin);
         Assert.IsType<ModbusRTU>(fromModbus.plugin);
+
+        // Loaded straight from their own elements, the wizard's device object ID is the saved ids
+        // and the points can be set back to their defaults.
+        Assert.True(bacnet.setId4(2));
+        var wifi = new WiFi();
+        Assert.True(wifi.setId4(3));
+        var bacnetLoaded = new BACnet(bacnet.GetXDocument());
+        var wifiLoaded = new WiFi(wifi.GetXDocument());
+        Assert.Equal(2010000, ((IntPoint)bacnetLoaded.Wizard.WizardSteps[3].Get()).value);
+        Assert.Equal(3010000, ((IntPoint)wifiLoaded.Wizard.WizardSteps[3].Get()).value);
+        bacnetLoaded.DefaultAllPoints();
+        wifiLoaded.DefaultAllPoints();
+        Assert.Equal(0, bacnetLoaded.getId4().value);
+        Assert.Equal(0, wifiLoaded.getId4().value);
     }
 
     [Fact]
@@ -106,6 +131,10 @@ public class PluginTests
         Assert.Equal(34, plugin.getId2().value);
         Assert.Equal(12, plugin.getId3().value);
         Assert.Equal(0, plugin.getId4().value);
+
+        // Ids read from a device show in the device object ID.
+        Assert.True(plugin.setId4(1));
+        Assert.Equal(1123456, ((IntPoint)wizard.WizardSteps[5].Get()).value);
 
         Assert.False(wizard.Set("not an option"));
         Assert.Equal(6, wizard.CurrentStep);

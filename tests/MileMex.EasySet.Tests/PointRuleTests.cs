@@ -4,6 +4,7 @@ using MileMex.EasySet.Core.Hardware;
 using MileMex.EasySet.Core.Hardware.Alarm;
 using MileMex.EasySet.Core.Hardware.ControlLoops;
 using MileMex.EasySet.Core.Hardware.TimeSchedules;
+using MileMex.EasySet.Core.Data;
 using Xunit;
 
 namespace MileMex.EasySet.Tests;
@@ -71,6 +72,27 @@ public class PointRuleTests
         Assert.False(alarm.setDelay(-1));
         Assert.False(alarm.setDelay(alarm.getDelay().valueCeiling + 1));
         Assert.False(alarm.setConfig(99));
+    }
+
+    [Fact]
+    public void PointsOfAnotherKindOrWithOtherFlagsDifferAndEqualPointsHashAlike()
+    {
+        // A virtual input's last comparison slot is a list before firmware 1.7 and a number after.
+        var options = new[] { new Option { value = 0, langIndex = 4250 } };
+        Point[] older = { new EnumPoint(0, 0, options, new List<int> { 0 }, "VI u9", 4250, 4251) };
+        Point[] newer = { new IntPoint(0, 0, 0, 99, 111, "VI u9", 4638, 4639) };
+        Assert.False(Comparer.AreEqualUnordered(older, newer));
+
+        Point[] flags = { new BoolArrayPoint(new[] { true, false }, new[] { false, false }, new[] { 1, 2 }, new List<int> { 0, 1 }, "UP 01", 1, 2) };
+        Point[] changed = { flags[0].Clone() };
+        ((BoolArrayPoint)changed[0]).isOn[1] = true;
+        Assert.True(Comparer.AreEqualUnordered(flags, new[] { flags[0].Clone() }));
+        Assert.False(Comparer.AreEqualUnordered(flags, changed));
+
+        var first = new HelpPoint(0, 4010, 4011);
+        var second = new HelpPoint(1, 4025, 4026);
+        Assert.True(first.Equals(second));
+        Assert.Equal(first.GetHashCode(), second.GetHashCode());
     }
 
     [Fact]

@@ -98,8 +98,8 @@ namespace MileMex.EasySet.Core.Data
             if (arr2 == null)
                 return false;
             bool areEqual = true;
-            // Pairs whose runtime types differ, or are none of the four listed types, are not
-            // compared and do not make the result false.
+            // Pairs whose runtime types differ, or are none of the four listed types, are compared
+            // by the first point's own Equals, which is false for points of another type.
             if (arr1.Count() == arr2.Count())
             {
                 for (int i = 0; i < arr1.Length && areEqual; i++)
@@ -131,6 +131,10 @@ namespace MileMex.EasySet.Core.Data
                         {
                             areEqual = false;
                         }
+                    }
+                    else if (!arr1[i].Equals((object)arr2[i]))
+                    {
+                        areEqual = false;
                     }
                 }
             }

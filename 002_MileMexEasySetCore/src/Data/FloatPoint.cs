@@ -103,9 +103,8 @@ namespace MileMex.EasySet.Core.Data
         }
         public override int GetHashCode()
         {
-            // Convert.ToInt32 rounds to the nearest integer, ties to even, so defaults 2.5 and 2.4
-            // both give 2. A NaN default or one outside the int range throws OverflowException.
-            return Convert.ToInt32(this.defaultValue) ^ this.HelpIndex ^ this.LangIndex;
+            // Values and defaults are compared almost equal, so only the Parameter takes part.
+            return base.GetHashCode();
         }
     }
 }

@@ -45,8 +45,8 @@ namespace MileMex.EasySet.Core.Data
         private int totalNumber;
 
         /// <summary>
-        /// Guards queue trimming, snapshotting and replacement. The min, max and mostRecent updates
-        /// in Add happen outside this lock.
+        /// Guards the queue and the min, max, total and average kept with it. The mostRecent update
+        /// in Add happens outside this lock.
         /// </summary>
         private object thisLock = new object();
 
@@ -81,27 +81,27 @@ namespace MileMex.EasySet.Core.Data
             Datum newDatum = new Datum { Value = newValue, Time = newTime };
             mostRecent = newDatum;
 
-            // Without this step the zero placeholders would stay as min or max. A first reading of
-            // 5 would never replace a placeholder max that is already 0.
-            if(totalNumber == 0) 
-            { // If first point, set min and max
-                min = newDatum;
-                max = newDatum;
-            }
-
-            // This check runs before the oldest point is dropped. A new extreme is recorded even
-            // if the queue is full.
-            if (newValue > max.Value)
-            { // Check for max or min, set new value
-                max = newDatum;
-            }
-            else if (newValue < min.Value)
-            { // Check for max or min, set new value
-                min = newDatum;
-            }
-
             lock (thisLock)
             {
+                // Without this step the zero placeholders would stay as min or max. A first reading
+                // of 5 would never replace a placeholder max that is already 0.
+                if(totalNumber == 0) 
+                { // If first point, set min and max
+                    min = newDatum;
+                    max = newDatum;
+                }
+
+                // This check runs before the oldest point is dropped. A new extreme is recorded
+                // even if the queue is full.
+                if (newValue > max.Value)
+                { // Check for max or min, set new value
+                    max = newDatum;
+                }
+                else if (newValue < min.Value)
+                { // Check for max or min, set new value
+                    min = newDatum;
+                }
+
                 values.Enqueue(newDatum); // Enqueue new point
                 Datum removedDatum = new Datum();
 
@@ -142,13 +142,13 @@ namespace MileMex.EasySet.Core.Data
                         }
                     }
                 }
-            }
-            total = total + newValue; // adjust total for average calculation
-            totalNumber++; // adjust toatl points for average calculation
+                total = total + newValue; // adjust total for average calculation
+                totalNumber++; // adjust toatl points for average calculation
 
-            // totalNumber is at least 1 here, so this division is never by zero. For example, with
-            // values 2, 4 and 6, total is 12, totalNumber is 3 and average is 4.
-            average = total / totalNumber; // calculate new average
+                // totalNumber is at least 1 here, so this division is never by zero. For example,
+                // with values 2, 4 and 6, total is 12, totalNumber is 3 and average is 4.
+                average = total / totalNumber; // calculate new average
+            }
         }
 
         /// <summary>
@@ -208,10 +208,14 @@ namespace MileMex.EasySet.Core.Data
         /// <param name="newValues">The array of new Datum points to use as the data set</param>
         public void AddAll(Datum[] newValues)
         {
+            // An empty set leaves the container empty.
+            if (newValues.Length == 0)
+            {
+                Reset();
+                return;
+            }
             total = 0;
             totalNumber = 0;
-            // The seeding reads index 0, so an empty array throws IndexOutOfRangeException before
-            // the old queue is replaced.
             min = newValues[0];
             max = newValues[0];
             mostRecent = newValues[0];
@@ -248,7 +252,7 @@ namespace MileMex.EasySet.Core.Data
                     max = newDatum;
                 }
             }
-            // newAmount is at least 1 after the index 0 check above, so this division is never by
+            // newAmount is at least 1 after the empty check above, so this division is never by
             // zero.
             average = total / totalNumber;
         }
@@ -304,14 +308,14 @@ namespace MileMex.EasySet.Core.Data
             lock (thisLock)
             {
                 values = new ConcurrentQueue<Datum>();
+                // Min and max go back to the zero placeholders so that the next Add reseeds them.
+                // mostRecent keeps the last Datum.
+                max = new Datum() { Value = 0, Time = DateTime.Now };
+                min = new Datum() { Value = 0, Time = DateTime.Now };
+                totalNumber = 0;
+                total = 0;
+                average = 0;
             }
-            // Min and max go back to the zero placeholders so that the next Add reseeds them.
-            // mostRecent keeps the last Datum.
-            max = new Datum() { Value = 0, Time = DateTime.Now };
-            min = new Datum() { Value = 0, Time = DateTime.Now };
-            totalNumber = 0;
-            total = 0;
-            average = 0;
         }
 
         /// <summary>

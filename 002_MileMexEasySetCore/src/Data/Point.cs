@@ -31,7 +31,7 @@ namespace MileMex.EasySet.Core.Data
 
         public override int GetHashCode()
         {
-            return this.LangIndex ^ HelpIndex;
+            return this.Parameter == null ? 0 : this.Parameter.GetHashCode();
         }
     }
 }

@@ -77,13 +77,11 @@ namespace MileMex.EasySet.Core.Data
         /// <returns></returns>
         public static void AddListofPoints(XElement xe, List<FloatPoint> list, string parentname)
         {
-            xe.Add(new XElement(parentname));
+            XElement wrapper = new XElement(parentname);
+            xe.Add(wrapper);
             foreach (FloatPoint ps in list)
             {
-                // Same first-match rule: points go into the first parentname child of xe. Calling
-                // twice with one name puts both lists in one wrapper and leaves the second wrapper
-                // empty.
-                xe.Element(parentname).Add(ps.GetXDocument().Root);
+                wrapper.Add(ps.GetXDocument().Root);
             }
         }
 
@@ -96,10 +94,11 @@ namespace MileMex.EasySet.Core.Data
         /// <returns></returns>
         public static void AddListofPoints(XElement xe, List<EnumPoint> list, string parentname)
         {
-            xe.Add(new XElement(parentname));
+            XElement wrapper = new XElement(parentname);
+            xe.Add(wrapper);
             foreach (EnumPoint ps in list)
             {
-                xe.Element(parentname).Add(ps.GetXDocument().Root);
+                wrapper.Add(ps.GetXDocument().Root);
             }
         }
 
@@ -112,10 +111,11 @@ namespace MileMex.EasySet.Core.Data
         /// <returns></returns>
         public static void AddListofPoints(XElement xe, List<IntPoint> list, string parentname)
         {
-            xe.Add(new XElement(parentname));
+            XElement wrapper = new XElement(parentname);
+            xe.Add(wrapper);
             foreach (IntPoint ps in list)
             {
-                xe.Element(parentname).Add(ps.GetXDocument().Root);
+                wrapper.Add(ps.GetXDocument().Root);
             }
         }
 
@@ -128,10 +128,11 @@ namespace MileMex.EasySet.Core.Data
         /// <returns></returns>
         public static void AddListofPoints(XElement xe, List<BoolPoint> list, string parentname)
         {
-            xe.Add(new XElement(parentname));
+            XElement wrapper = new XElement(parentname);
+            xe.Add(wrapper);
             foreach (BoolPoint ps in list)
             {
-                xe.Element(parentname).Add(ps.GetXDocument().Root);
+                wrapper.Add(ps.GetXDocument().Root);
             }
         }
 

@@ -44,6 +44,8 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
             type = Plugins.BACnetMSTP;
             loadXML(doc);
             Wizard = new BACnetWizard(this);
+            wizInternal = (BACnetWizard)Wizard;
+            wizInternal.defaultDeviceObjectID();
         }
 
         #region Load and Save
@@ -686,13 +688,14 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
             object placeholder = new Object();
             /// <summary>
             /// This combined ID stands in the setup wizard for the four ID steps. It is held only
-            /// here: GetXDocument does not save it, and setting ID1 to ID4 directly does not update
-            /// it.
+            /// here and GetXDocument does not save it; its value is built from ID1 to ID4 when read.
             /// </summary>
             IntPoint deviceObjectID; //CO6-CO9
 
             private IntPoint getDeviceObjectID()
             {
+                deviceObjectID.value = referencedBACnet_.id1.value + referencedBACnet_.id2.value * 100
+                    + referencedBACnet_.id3.value * 10000 + referencedBACnet_.id4.value * 1000000;
                 return (IntPoint)deviceObjectID.Clone();
             }
             internal void defaultDeviceObjectID()
@@ -706,8 +709,6 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
             {
                 if (value >= deviceObjectID.valueFloor && value <= deviceObjectID.valueCeiling)
                 {
-                    // The combined value is stored before the ID points are set, so it keeps the
-                    // new value even if an ID setter below refuses its part.
                     deviceObjectID.value = value;
 
                     //split value into four pieces, set ID1-4

@@ -172,8 +172,6 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
                 return false;
             }
 
-            // Only the base fields, the four address bytes, storage1, enableDHCP, reset and
-            // autoModes are compared; accessPoint and id1 to id4 do not take part.
             if(!base.Equals(obj))
             {
                 return false;
@@ -200,6 +198,12 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
             }
 
             if (!this.storage1.Equals(obj.storage1))
+            {
+                return false;
+            }
+
+            if (!this.accessPoint.Equals(obj.accessPoint) || !this.id1.Equals(obj.id1) || !this.id2.Equals(obj.id2)
+                || !this.id3.Equals(obj.id3) || !this.id4.Equals(obj.id4))
             {
                 return false;
             }
@@ -751,6 +755,8 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
 
             private IntPoint getDeviceObjectID()
             {
+                deviceObjectID.value = referencedPlugin_.id1.value + referencedPlugin_.id2.value * 100
+                    + referencedPlugin_.id3.value * 10000 + referencedPlugin_.id4.value * 1000000;
                 return (IntPoint)deviceObjectID.Clone();
             }
 
@@ -788,7 +794,6 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
 
                     // The four setters run left to right and && stops at the first one that
                     // returns false, so a rejected digit leaves the later ids unchanged.
-                    // deviceObjectID.value is stored above, before any of them runs.
                     if (referencedPlugin_.setId1(id1Buff) && referencedPlugin_.setId2(id2Buff) && referencedPlugin_.setId3(id3Buff) && referencedPlugin_.setId4(id4Buff))
                     {
                         return true;

@@ -186,6 +186,13 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
             if (!this.reset.Equals(obj.reset))
                 return false;
 
+            if (!this.accessPoint.Equals(obj.accessPoint))
+                return false;
+
+            if (!this.storage1.Equals(obj.storage1) || !this.storage2.Equals(obj.storage2)
+                || !this.storage3.Equals(obj.storage3) || !this.storage4.Equals(obj.storage4))
+                return false;
+
             if (!this.autoIncrement.Equals(obj.autoIncrement))
                 return false;
 

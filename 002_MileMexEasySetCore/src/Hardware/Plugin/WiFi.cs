@@ -92,6 +92,8 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
             loadXML(doc);
 
             this.Wizard = new WiFiWizard(this);
+            wizInternal = (WiFiWizard)this.Wizard;
+            wizInternal.defaultDeviceObjectID();
         }
 
 
@@ -1057,6 +1059,8 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
             /// <returns>IntPoint Object</returns>
             private IntPoint getDeviceObjectID()
             {
+                this.deviceObjectID.value = referencedWifi_.id1.value + referencedWifi_.id2.value * 100
+                    + referencedWifi_.id3.value * 10000 + referencedWifi_.id4.value * 1000000;
                 return (IntPoint)this.deviceObjectID.Clone();
             }
 
@@ -1095,8 +1099,6 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
             {
                 if (value >= deviceObjectID.valueFloor && value <= deviceObjectID.valueCeiling)
                 {
-                    // The whole ID is stored before its parts are set, so it stays changed even if
-                    // a part set below returns false.
                     deviceObjectID.value = value;
 
                     // Splits the ID into base-100 digit pairs. For 4245393: Id1 is 93, leaving
