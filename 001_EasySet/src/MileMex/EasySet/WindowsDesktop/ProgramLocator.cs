@@ -163,9 +163,9 @@ namespace MileMex.EasySet.WindowsDesktop
                     if (anchor.Contains("f"))
                     {
                         var fixedString = new StringBuilder(anchor);
-                        // This rewrites a copy that is never read back, so the anchor keeps its
-                        // original first character.
+                        // The instance digit becomes '1', the anchor the output pages share.
                         fixedString[0] = '1';
+                        anchor = fixedString.ToString();
                         int setupItemValue = 1;
                         // Tab index 1 reads the wizard collection and any other tab reads the
                         // advanced collection; either collection needs at least two entries or

@@ -203,7 +203,8 @@ namespace MileMex.EasySet.WindowsDesktop.Services
 
         /// <summary>
         /// Re-reads every step from the device and overwrites titles, help, defaults, limits and
-        /// current values on the existing models in place.
+        /// current values on the existing models in place; a time step's model is replaced in the
+        /// list by a freshly built one.
         /// </summary>
         public void UpdateAdvancedList()
         {
@@ -212,7 +213,8 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                 return;
             }
 
-            foreach (var item in _setupCollection)
+            // A copy is walked, since time models are replaced in the list below.
+            foreach (var item in _setupCollection.ToList())
             {
                 // Get is called once per item, and all fields below come from that single
                 // snapshot.
@@ -341,6 +343,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                         var itemTime = new SetupBlockTimeItemModel()
                         {
                             Format = intValue.unit,
+                            StepIndex = item.StepIndex,
                             Title = Core.Properties.Resources.ResourceManager.GetString(string.Format("_{0}", intValue.LangIndex)),
                             Help = Core.Properties.Resources.ResourceManager.GetString(string.Format("_{0}", intValue.HelpIndex)),
                             Parameter = string.Format("{0}", intValue.Parameter),
@@ -354,6 +357,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                             BlockCount = counter,
                             IsExpanded = true
                         };
+                        _setupCollection[_setupCollection.IndexOf(item)] = itemTime;
                     }
                     if (intValue.unit == TimeFormatHoursMinutesSeconds)
                     {
@@ -377,6 +381,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                         var itemTime = new SetupLongTimeItemModel()
                         {
                             Format = intValue.unit,
+                            StepIndex = item.StepIndex,
                             Title = Core.Properties.Resources.ResourceManager.GetString(string.Format("_{0}", intValue.LangIndex)),
                             Help = Core.Properties.Resources.ResourceManager.GetString(string.Format("_{0}", intValue.HelpIndex)),
                             Parameter = string.Format("{0}", intValue.Parameter),
@@ -390,6 +395,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                             Seconds = parsedValue.Seconds,
                             IsExpanded = true
                         };
+                        _setupCollection[_setupCollection.IndexOf(item)] = itemTime;
                     }
                     if (intValue.unit == TimeFormatMinutesSeconds)
                     {
@@ -413,6 +419,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                         var itemTime = new SetupShortTimeItemModel()
                         {
                             Format = intValue.unit,
+                            StepIndex = item.StepIndex,
                             Title = Core.Properties.Resources.ResourceManager.GetString(string.Format("_{0}", intValue.LangIndex)),
                             Help = Core.Properties.Resources.ResourceManager.GetString(string.Format("_{0}", intValue.HelpIndex)),
                             Parameter = string.Format("{0}", intValue.Parameter),
@@ -425,6 +432,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                             Minutes = parsedValue.Minutes,
                             IsExpanded = true
                         };
+                        _setupCollection[_setupCollection.IndexOf(item)] = itemTime;
                     }
                 }
                 else if (temp is BoolPoint)
@@ -511,7 +519,8 @@ namespace MileMex.EasySet.WindowsDesktop.Services
         }
 
         /// <summary>
-        /// Refreshes one item and returns it. The index is both the step index and the list
+        /// Refreshes one item and returns it; a time step gets a freshly built model, which also
+        /// takes the old one's place in the list. The index is both the step index and the list
         /// position, which holds because FillAdvancedList adds exactly one model per step in step
         /// order. It returns null when the model type does not match the point kind.
         /// </summary>
@@ -633,6 +642,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                     var itemTime = new SetupBlockTimeItemModel()
                     {
                         Format = intValue.unit,
+                        StepIndex = item.StepIndex,
                         Title = Core.Properties.Resources.ResourceManager.GetString(string.Format("_{0}", intValue.LangIndex)),
                         Help = Core.Properties.Resources.ResourceManager.GetString(string.Format("_{0}", intValue.HelpIndex)),
                         Parameter = string.Format("{0}", intValue.Parameter),
@@ -646,6 +656,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                         BlockCount = counter,
                         IsExpanded = true
                     };
+                    _setupCollection[index] = item = itemTime;
                 }
                 if (intValue.unit == TimeFormatHoursMinutesSeconds)
                 {
@@ -667,6 +678,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                     var itemTime = new SetupLongTimeItemModel()
                     {
                         Format = intValue.unit,
+                        StepIndex = item.StepIndex,
                         Title = Core.Properties.Resources.ResourceManager.GetString(string.Format("_{0}", intValue.LangIndex)),
                         Help = Core.Properties.Resources.ResourceManager.GetString(string.Format("_{0}", intValue.HelpIndex)),
                         Parameter = string.Format("{0}", intValue.Parameter),
@@ -680,6 +692,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                         Seconds = parsedValue.Seconds,
                         IsExpanded = true
                     };
+                    _setupCollection[index] = item = itemTime;
 
                 }
                 if (intValue.unit == TimeFormatMinutesSeconds)
@@ -702,6 +715,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                     var itemTime = new SetupShortTimeItemModel()
                     {
                         Format = intValue.unit,
+                        StepIndex = item.StepIndex,
                         Title = Core.Properties.Resources.ResourceManager.GetString(string.Format("_{0}", intValue.LangIndex)),
                         Help = Core.Properties.Resources.ResourceManager.GetString(string.Format("_{0}", intValue.HelpIndex)),
                         Parameter = string.Format("{0}", intValue.Parameter),
@@ -714,6 +728,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                         Minutes = parsedValue.Minutes,
                         IsExpanded = true
                     };
+                    _setupCollection[index] = item = itemTime;
                 }
             }
             else if (temp is BoolPoint)

@@ -35,9 +35,9 @@ namespace MileMex.EasySet.WindowsDesktop.Services
         /// <summary>
         /// Keeps at most ten entries in RecentPrograms.xml, which sits in the per-user app data
         /// folder. Each element is named "File" plus the hash code of the path, so the same path is
-        /// stored only once. When the list is already full, the oldest entry (the first child) is
-        /// removed before the duplicate check. This happens even if the path is already listed. All
-        /// errors are swallowed, so a broken list never blocks a save or a load.
+        /// stored only once. When the list is already full and the path is not listed yet, the
+        /// oldest entry (the first child) is removed to make room. All errors are swallowed, so a
+        /// broken list never blocks a save or a load.
         /// </summary>
         private static void WriteRecentProgram(string filename, string path)
         {
@@ -50,7 +50,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                 {
                     doc.Load(filepath);
                     XmlNodeList RecentPrograms = doc.SelectSingleNode("RecentPrograms").ChildNodes;
-                    if (RecentPrograms.Count >= 10)
+                    if (RecentPrograms.Count >= 10 && doc.DocumentElement["File" + path.GetHashCode()] == null)
                     {
                         RecentPrograms[0].ParentNode.RemoveChild(RecentPrograms[0]);
                     }
@@ -431,8 +431,8 @@ namespace MileMex.EasySet.WindowsDesktop.Services
         }
 
         /// <summary>
-        /// Loads a whole-project template. Unlike LoadFile, it leaves lastFileLoaded unchanged, so
-        /// a later plain Save does not write to the template path.
+        /// Loads a whole-project template. Unlike LoadFile, it clears lastFileLoaded, so a later
+        /// plain Save asks for a file instead of writing to the template or an earlier project.
         /// </summary>
         internal static void LoadTemplate(string path)
         {
@@ -452,6 +452,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                 }
                 CurrentController.CreateCurrentController(CurrentController.ContentController.Current);
                 MainViewModel.MainTitle = "EasySet  -  " + Path.GetFileName(path);
+                lastFileLoaded = "";
                 FileOperationViewModel.IsProgramLoad = true;
                 MainViewModel.updateVersioningDisplay();
                 if (CurrentController.ContentController.Current.GetProductType() != -1 && CurrentController.ContentController.VectorComms.IsConnectedToVector())
@@ -478,17 +479,16 @@ namespace MileMex.EasySet.WindowsDesktop.Services
         /// </summary>
         internal static void LoadTemplateSingle(string path, string treeItemName, string programItemName)
         {
-            // These reads and the parse sit outside the try, so a missing or corrupt template
-            // throws to the caller instead of showing the error popup.
-            string loadFile = File.ReadAllText(path);
-            XDocument file;
+            // A missing or corrupt template shows the error popup like any other failure.
             try
             {
-                file = XDocument.Parse(loadFile);
-            }
-            catch { file = XDocument.Parse(DecompressString(loadFile)); }
-            try
-            {
+                string loadFile = File.ReadAllText(path);
+                XDocument file;
+                try
+                {
+                    file = XDocument.Parse(loadFile);
+                }
+                catch { file = XDocument.Parse(DecompressString(loadFile)); }
                 string pointType = ProgramLocator.SelectedProgramItem.Point.GetType().Name;
                 int index = ProgramLocator.SelectedProgramItem.Point.Index - 1;
                 bool filePortsNotImported = true;
@@ -691,10 +691,14 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                 ms.Position = 0;
                 using (var zip = new GZipStream(ms, CompressionMode.Decompress))
                 {
-                    // A single Read fills the buffer with at most msgLength bytes, and any later
-                    // output of the stream is dropped. If this call returns fewer bytes, the
-                    // remaining zero bytes end up in the decoded string.
-                    zip.Read(buffer, 0, buffer.Length);
+                    // Read returns as soon as some bytes are ready, so it is called until the
+                    // buffer is full or the stream ends; any later output is dropped.
+                    int read = 0;
+                    int count;
+                    while (read < buffer.Length && (count = zip.Read(buffer, read, buffer.Length - read)) > 0)
+                    {
+                        read += count;
+                    }
                 }
 
                 return Encoding.UTF8.GetString(buffer);

@@ -75,7 +75,9 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                         break;
                 }
             }
-            catch { }
+            // With no statistics to give (e.g. no sample yet) null is returned, so no values are
+            // shown instead of zeros.
+            catch { result = null; }
 
             return result;
         }

@@ -1011,13 +1011,12 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
 
                 if (!isConnected)
                 {
-                    // The scan runs on a pool thread, but Result blocks until it finishes, so
-                    // after the yield the method waits synchronously for the scan before the USB
-                    // port is selected.
+                    // The scan runs on a pool thread and is awaited, so the window stays
+                    // responsive until the USB port is selected.
                     var scanTask = new Task<Connection>(() => ScanForConnection());
                     scanTask.Start();
                     await Task.Yield();
-                    var workingConnection = scanTask.Result;
+                    var workingConnection = await scanTask;
                     // When the scan finds nothing, workingConnection is null, the comparison is
                     // against null and the selection is cleared, so CreateConnection will then ask
                     // for a port.

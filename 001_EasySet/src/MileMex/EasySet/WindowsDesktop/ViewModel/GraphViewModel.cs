@@ -487,12 +487,14 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
                                 number = number - UI.Count;
                                 itemInGraph = VI[number];
                                 break;
+                            case "CL":
                             case "LP":
                                 itemInGraph = CL[number];
                                 break;
                             case "AO":
                                 itemInGraph = AO[number];
                                 break;
+                            case "BO":
                             case "DO":
                                 itemInGraph = BO[number];
                                 break;

@@ -54,7 +54,8 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
         private ObservableCollection<ProgramItem> _object = new ObservableCollection<ProgramItem>();
 
         /// <summary>
-        /// The value stays -1 until an object is selected, and AddToGraph indexes with it.
+        /// The value stays -1 until an object of the chosen type is selected, and AddToGraph
+        /// indexes with it.
         /// </summary>
         public int ObjectIndex { get; set; } = -1;
 
@@ -437,6 +438,8 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
                         });
                 }
                 Object = itmes;
+                // The old selection belonged to the previous type's list.
+                ObjectIndex = -1;
             }
         }
 
@@ -543,8 +546,8 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
         private void ControllerTemplateLoadPopup()
         {
             // Loading is skipped when no template can be resolved, including when the list is
-            // empty.
-            if (TemplateItemSelected == null)
+            // empty and the getter offers the unpicked placeholder, which has no path.
+            if (TemplateItemSelected?.FullPath == null)
                 return;
 
             CancellationTokenSource cancelExportTokenSource = new CancellationTokenSource();
@@ -575,6 +578,10 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
 
         private void ControllerTemplateLoadSinglePopup()
         {
+            // As for the full templates, an empty list offers only the placeholder without a path.
+            if (TemplateSingleItemSelected?.FullPath == null)
+                return;
+
             CancellationTokenSource cancelExportTokenSource = new CancellationTokenSource();
             CancellationToken exportToken = cancelExportTokenSource.Token;
 

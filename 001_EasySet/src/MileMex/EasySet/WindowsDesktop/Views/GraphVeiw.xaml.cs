@@ -22,12 +22,12 @@ namespace MileMex.EasySet.WindowsDesktop.Views {
                 if (graphView.Name == "FirstGraph")
                 {
                     // On first load nothing is stored yet, so the existing DataContext is kept.
-                    // Later loads dispose it and swap in the view model saved at unload.
-                    if (StorageProvider.firstGraphCopy != null)
+                    // A later load into a new control disposes its fresh view model and swaps in
+                    // the one saved at unload; the same control reloaded keeps its own.
+                    if (StorageProvider.firstGraphCopy != null && StorageProvider.firstGraphCopy != this.DataContext)
                     {
                         (this.DataContext as GraphViewModel).dispose();
-                        // Clearing first makes the next assignment a real change, even if the
-                        // stored copy is the current instance.
+                        // Clearing first makes the next assignment a real change.
                         this.DataContext = null;
                         this.DataContext = StorageProvider.firstGraphCopy;
                     }
@@ -35,7 +35,7 @@ namespace MileMex.EasySet.WindowsDesktop.Views {
                 }
                 if (graphView.Name == "SecondGraph")
                 {
-                    if (StorageProvider.secondGraphCopy != null)
+                    if (StorageProvider.secondGraphCopy != null && StorageProvider.secondGraphCopy != this.DataContext)
                     {
                         (this.DataContext as GraphSecondViewModel).dispose();
                         this.DataContext = null;
