@@ -595,12 +595,14 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
                                 index -= UI.Count;
                                 item = VI[index];
                                 break;
+                            case ("CL"):
                             case ("LP"):
                                 item = CL[index];
                                 break;
                             case ("AO"):
                                 item = AO[index];
                                 break;
+                            case ("BO"):
                             case ("DO"):
                                 item = BO[index];
                                 break;
