@@ -92,6 +92,9 @@ public class PluginTests
         var wifiLoaded = new WiFi(wifi.GetXDocument());
         Assert.Equal(2010000, ((IntPoint)bacnetLoaded.Wizard.WizardSteps[3].Get()).value);
         Assert.Equal(3010000, ((IntPoint)wifiLoaded.Wizard.WizardSteps[3].Get()).value);
+        var mstp = (BACnetMSTP)fromBACnet.plugin;
+        Assert.True(mstp.setId4(4));
+        Assert.Equal(4010000, ((IntPoint)mstp.Wizard.WizardSteps[3].Get()).value);
         bacnetLoaded.DefaultAllPoints();
         wifiLoaded.DefaultAllPoints();
         Assert.Equal(0, bacnetLoaded.getId4().value);

@@ -745,6 +745,8 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
             /// <returns>Current value of Device Object ID.</returns>
             IntPoint getDeviceObjectID()
             {
+                deviceObjectID.value = referencedBACnet_.id1.value + referencedBACnet_.id2.value * 100
+                    + referencedBACnet_.id3.value * 10000 + referencedBACnet_.id4.value * 1000000;
                 return (IntPoint)deviceObjectID.Clone();
             }
 
