@@ -77,6 +77,15 @@ public class ContentControllerTests
         controller.SaveXML();
         controller.Current.alm.als[0].SetNotes("Checked in May");
         Assert.True(controller.ChangesMade());
+        controller.SaveXML();
+        Assert.True(controller.Current.uim.vi[0].setTimeout(120));
+        Assert.True(controller.ChangesMade());
+        controller.SaveXML();
+        Assert.True(controller.Current.upm.setFanOnly(true));
+        Assert.True(controller.ChangesMade());
+        controller.SaveXML();
+        Assert.True(controller.Current.uom.aos[0].setMaxTransmitValue(50));
+        Assert.True(controller.ChangesMade());
 
         var loaded = new ContentController();
         Assert.True(loaded.LoadXML(controller.SaveXML()));

@@ -55,11 +55,17 @@ public class PointRuleTests
         Assert.True(model.clm.cls[1].setInput(2));
         Assert.True(fan.setSource(2));
         Assert.True(schedule.setNumberOutputOrMonth(2));
+        // Refreshing an output's options offers each loop and input once.
+        var output = model.uom.aos[0];
+        output.UpdateOptionAvailability();
 
-        // Switching the loop off takes it from the fan and the schedule.
+        // Switching the loop off takes it from the fan, the schedule and the output.
         Assert.True(model.clm.cls[1].setInput(0));
         Assert.Equal(0, fan.getSource().enumIndex);
         Assert.Equal(0, schedule.getNumberOutputOrMonth().enumIndex);
+        Assert.False(output.setSourceType(2));
+        Assert.True(model.uim.ui[1].setSignalType(0));
+        Assert.False(output.setInputNumber(2));
     }
 
     [Fact]
@@ -115,5 +121,24 @@ public class PointRuleTests
         Assert.Equal(source.alm.als[1].getDelay().value, target.alm.als[1].getDelay().value);
         Assert.Equal(6, target.tsm.ts[1].getScheduleType().enumIndex);
         Assert.Equal(3, target.tsm.ts[1].getNumberOutputOrMonth().enumIndex);
+
+        // A virtual input's display max goes with its own format, and a calibration with the
+        // device's max factor 1.
+        var input = source.uim.vi[0];
+        Assert.True(input.setCalibration(2));
+        byte[] settings = { 0, 0, 0, 0, 0x40, 0, 0 };
+        byte[][] written = input.ConnectionWrite(settings, new[] { 0x80, 0x01, 0x04, 0x90, 0x01, 0x01, 0x0E, 0x01, 0x01, 0x01 });
+        object Decoded(byte[] r) => PointCollection.parameterRead(new byte[] { 0, r[0], r[1], r[2], r[3], r[4] }, settings);
+        Assert.Equal(input.getDisplayMax().value, Convert.ToSingle(Decoded(written[2])));
+        Assert.Equal(2f, Decoded(written[6]));
+    }
+
+    [Fact]
+    public void AnOutputsFractionalRuntimeAlarmIsTakenByTheWizard()
+    {
+        var output = Create().uom.bos[0];
+        Assert.True(output.setPWMCycle(10));
+        Assert.True(output.Wizard.WizardSteps[10].Set(37.5f));
+        Assert.Equal(37.5f, ((MileMex.EasySet.Core.Data.FloatPoint)output.getRuntimeAlarm()).value);
     }
 }

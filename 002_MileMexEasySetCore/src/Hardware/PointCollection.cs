@@ -461,7 +461,7 @@ namespace MileMex.EasySet.Core.Hardware
             if (Name != null && Notes != null)
                 return Name.GetHashCode() ^ Notes.GetHashCode();
             else
-                return base.GetHashCode();
+                return Index.GetHashCode();
         }
         #endregion
 
@@ -1265,10 +1265,10 @@ namespace MileMex.EasySet.Core.Hardware
                     cmds[1] = (byte)(Math.Round(((value / 200) * 255) / .5, 0, MidpointRounding.AwayFromZero));
                     return cmds;
                 case 0x0e:
-                    // Scales by 10 and recentres on 127, so 2.3 gives 23 + 127 = 150. In
-                    // Fahrenheit the count is halved and rounded first, so 4.6 gives 46/2 + 127 =
-                    // 150.
-                    float rsvalues = value * 10;
+                    // Inverse of the format 0x0e read: divides by max and recentres on 127, so
+                    // with max 0.1, 2.3 gives 23 + 127 = 150. In Fahrenheit the count is halved
+                    // and rounded first, so 4.6 gives 46/2 + 127 = 150.
+                    float rsvalues = value / max;
                     if (fah)
                         rsvalues = (byte)((int)(Math.Round((rsvalues / 2f), 0)) + 127);
                     else

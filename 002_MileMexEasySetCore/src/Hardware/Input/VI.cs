@@ -284,6 +284,7 @@ namespace MileMex.EasySet.Core.Hardware.Input
             if (!Comparer.AreEqualUnordered(virtualFunction, obj.virtualFunction)) return false;
             if (!Comparer.AreEqualUnordered(calibration, obj.calibration)) return false;
             if (!Comparer.AreEqualUnordered(mathFunction, obj.mathFunction)) return false;
+            if (!Comparer.AreEqualUnordered(timeout, obj.timeout)) return false;
             if (!Comparer.AreEqualUnordered(secondId, obj.secondId)) return false;
             return true;
         }
@@ -1514,7 +1515,7 @@ namespace MileMex.EasySet.Core.Hardware.Input
         public override byte[][] ConnectionWrite(byte[] ui, int[] formats)
         {
             // This writes into the caller's formats array, so the change is still visible after
-            // the call returns. formats must hold at least seven entries; formats[0], [1] and [3]
+            // the call returns. formats must hold at least seven entries; formats[0] to [3]
             // are read below too.
             if (signalType.enumIndex == 3) // Special case for digital input, change format
                 formats[6] = 150;
@@ -1538,8 +1539,8 @@ namespace MileMex.EasySet.Core.Hardware.Input
             data[1] = new byte[5];
             data[1][0] = (byte)Index;
             data[1][1] = 1;
-            // Display min and display max are both encoded with formats[1]. Their values go
-            // through reduceMinMax in findType, so the device gets the x1-scaled figure.
+            // Display min is encoded with formats[1] and display max with formats[2]. Their
+            // values go through reduceMinMax in findType, so the device gets the x1-scaled figure.
             data[1][2] = (byte)formats[1];
             data[1][3] = (findType(1, 1, formats, ui, isFahrenheitTemp)[1]);
             data[1][4] = 0;
@@ -1548,7 +1549,7 @@ namespace MileMex.EasySet.Core.Hardware.Input
             data[2] = new byte[5];
             data[2][0] = (byte)Index;
             data[2][1] = 2;
-            data[2][2] = (byte)formats[1];
+            data[2][2] = (byte)formats[2];
             data[2][3] = findType(2, 2, formats, ui, isFahrenheitTemp)[1];
             data[2][4] = 0;
 

@@ -363,6 +363,16 @@ namespace MileMex.EasySet.Core.Hardware.Output
                 return false;
             }
 
+            if (!this.minTransmitValue.Equals(obj.minTransmitValue))
+            {
+                return false;
+            }
+
+            if (!this.maxTransmitValue.Equals(obj.maxTransmitValue))
+            {
+                return false;
+            }
+
             if (!MileMex.EasySet.Core.Data.Comparer.AreEqualUnordered<MileMex.EasySet.Core.Data.FloatPoint>(this.fanspeed1, obj.fanspeed1))
             {
                 return false;
@@ -384,6 +394,12 @@ namespace MileMex.EasySet.Core.Hardware.Output
             }
 
             if (!this.overrideModeEnable.Equals(obj.overrideModeEnable))
+            {
+                return false;
+            }
+
+            // SetPoint compares only its parameter id, so the inner points are compared.
+            if (!this.AOSetPoint.floatinternal.Equals(obj.AOSetPoint.floatinternal))
             {
                 return false;
             }
@@ -482,7 +498,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
             {
                 if (active[i])
                 {
-                    sourceType.validOptions.Add(i + 1);
+                    clOn(i + 1);
                 }
             }
         }
@@ -517,7 +533,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
             {
                 if (active[i])
                 {
-                    inputNumber.validOptions.Add(i + 1);
+                    inputOn(i + 1);
                 }
             }
         }
@@ -594,7 +610,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
         internal void defaultSourceType()
         {
             // Nine options: 0, loop slots 1 to 4, and fixed sources 5 to 8. Example with CLCount
-            // 2: options 1 and 2 get labels 2481 and 2482, and slots 3 and 4 get 2308. At first
+            // 2: options 1 and 2 get labels 2480 and 2481, and slots 3 and 4 get 2308. At first
             // only 0 and 5 to 8 are valid; loop slots are enabled through clOn or loopAll. CLCount
             // must not exceed 8, or the loop overruns the array.
             int numberOfOptions = 9;
@@ -641,7 +657,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
                     minTransmitValue.LangIndex = 3083;
                     minTransmitValue.HelpIndex = 3084;
                     maxTransmitValue.LangIndex = 3085;
-                    maxTransmitValue.HelpIndex = 3085;
+                    maxTransmitValue.HelpIndex = 3086;
                     fanspeed1[0].LangIndex = 4223;
                     fanspeed1[0].HelpIndex = 4223;
                     fanspeed3[0].LangIndex = 4223;

@@ -512,6 +512,11 @@ namespace MileMex.EasySet.Core.Hardware.Output
             {
                 return false;
             }
+            // SetPoint compares only its parameter id, so the inner points are compared.
+            if (!BOSetPoint.floatinternal.Equals(obj.BOSetPoint.floatinternal))
+            {
+                return false;
+            }
             if (!ParameterHeader.Equals(obj.ParameterHeader))
             {
                 return false;
@@ -670,7 +675,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
             {
                 if (active[i])
                 {
-                    controlInput.validOptions.Add(i + 1);
+                    clOn(i + 1);
                 }
             }
         }
@@ -724,7 +729,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
                 // Loops should be 1-indexed
                 if (active[i])
                 {
-                    inputConfiguration[5].validOptions.Add(i + 1);
+                    inputOn(i + 1);
                 }
             }
         }
@@ -1952,7 +1957,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
                     tempFloversized = (float)Math.Round(tempFloversized * 2) ;
                     tempFloversized /= 2;
                     // Only [2] is written on this path; the whole-number slots keep their values.
-                    if ((int)tempFloversized <= ((FloatPoint)runtimeAlarm[2]).valueCeiling && tempFloversized >= ((FloatPoint)runtimeAlarm[2]).valueFloor)
+                    if (tempFloversized <= ((FloatPoint)runtimeAlarm[2]).valueCeiling && tempFloversized >= ((FloatPoint)runtimeAlarm[2]).valueFloor)
                     {
                         ((FloatPoint)runtimeAlarm[2]).value = (float)tempFloversized;
                         return true;
@@ -2743,7 +2748,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
                 new Step{Get = delegate() { return _bo.getRuntime(); }, 
                     Set = delegate(Object placeholder) { return _bo.setRuntime((bool)placeholder); } },
                 new Step{Get = delegate() { return _bo.getRuntimeAlarm(); }, 
-                    Set = delegate(Object placeholder) { return _bo.setRuntimeAlarm((int)placeholder); } },
+                    Set = delegate(Object placeholder) { return _bo.setRuntimeAlarm(placeholder); } },
                 new Step{Get = delegate() { return _bo.getUsePI(); }, 
                     Set = delegate(Object placeholder) { return _bo.setUsePI((bool)placeholder); } },
                 new Step{Get = delegate() { return _bo.getActivationLimitPI(); }, 

@@ -1835,12 +1835,11 @@ namespace MileMex.EasySet.Core.Hardware.User
         {
             if (value <= userParameterPw.valueCeiling && value >= userParameterPw.valueFloor)
             {
-                // 237 and 218 are never stored. They are moved up to 238 and 219 and accepted
-                // without the comparison against the controller password below.
+                // 237 and 218 are never stored. They are moved up to 238 and 219, which then go
+                // through the comparison against the controller password below.
                 if(value == 237 || value == 218)
                 {
-                    userParameterPw.value = value + 1;
-                    return true;
+                    value = value + 1;
                 }
 
                 
@@ -1877,12 +1876,11 @@ namespace MileMex.EasySet.Core.Hardware.User
         {
             if (value <= controllerParameterPw.valueCeiling && value >= controllerParameterPw.valueFloor)
             {
-                // 237 and 218 are never stored. They become 238 and 219 without the comparison
-                // against the user password below.
+                // 237 and 218 are never stored. They become 238 and 219, which then go through
+                // the comparison against the user password below.
                 if (value == 237 || value == 218)
                 {
-                    controllerParameterPw.value = value + 1;
-                    return true;
+                    value = value + 1;
                 }
                 // A value equal to the current user password is refused.
                 if (value == this.userParameterPw.value) 
@@ -2183,6 +2181,16 @@ namespace MileMex.EasySet.Core.Hardware.User
                 if (!pirBacklight.Equals(obj.pirBacklight)) { return false; }
                 if (!Comparer.AreEqualUnordered(idleApplication, obj.idleApplication)) { return false; }
                 if (!Comparer.AreEqualUnordered(screenLanguage, obj.screenLanguage)) { return false; }
+                if (!Comparer.AreEqualUnordered(installationAltitude, obj.installationAltitude)) { return false; }
+                // SetPoint compares only its parameter id, so the inner point is compared.
+                if (!controllerState.boolinternal.Equals(obj.controllerState.boolinternal)) { return false; }
+                if (!timeSchedules.Equals(obj.timeSchedules)) { return false; }
+                if (!heatModeOverride.Equals(obj.heatModeOverride)) { return false; }
+                if (!standbyOverride.Equals(obj.standbyOverride)) { return false; }
+                if (!fanOnly.Equals(obj.fanOnly)) { return false; }
+                if (!parameterLock.Equals(obj.parameterLock)) { return false; }
+                if (!userParameterPw.Equals(obj.userParameterPw)) { return false; }
+                if (!controllerParameterPw.Equals(obj.controllerParameterPw)) { return false; }
 
             // The counts take part in equality, so two UPs built for different hardware differ
             // even with identical values.
