@@ -68,6 +68,44 @@ public class ContentControllerTests
     }
 
     [Fact]
+    public void AConfigurationWithAnElementThatFailsLoadsTheOthers()
+    {
+        var controller = Create(0);
+        XDocument doc = controller.SaveXML();
+        // The last input, virtual input, output, fan, schedule and alarm have an index that does
+        // not parse.
+        foreach (string kind in new[] { "UI", "VI", "AO", "BO", "FAN", "TS", "AL" })
+            doc.Descendants(kind).Last().Element("index")!.Value = "x";
+
+        var loaded = new ContentController();
+        Assert.True(loaded.LoadXML(doc));
+        var current = loaded.Current;
+        Assert.Equal(7, current.alm.als.Length);
+        Assert.Equal(11, current.tsm.ts.Length);
+        Assert.Equal(5, current.uom.bos.Length);
+        Assert.False(current.alm.Equals(controller.Current.alm));
+        Assert.False(controller.Current.alm.Equals(current.alm));
+        Assert.False(current.uom.Equals(controller.Current.uom));
+        Assert.False(controller.Current.uom.Equals(current.uom));
+
+        // The input's range change reaches the loop's schedules; switching it off reaches the
+        // alarms and outputs.
+        Assert.True(current.uim.ui[0].setDisplayMax(50));
+        Assert.True(current.uim.ui[0].setSignalType(0));
+        current.uom.UpdateVersioning();
+        current.tsm.UpdateVersioning();
+        current.alm.UpdateVersioning();
+        Assert.Contains(current.alm.als[0].GetName(), current.alm.ToString());
+        Assert.Contains(current.tsm.ts[0].GetName(), current.tsm.ToString());
+        Assert.Contains(current.uom.bos[0].GetName(), current.uom.ToString());
+        Assert.Contains(current.uim.vi[0].GetName(), current.uim.ToString());
+        current.uim.defaultAll();
+        current.uom.defaultAll();
+        current.tsm.defaultAll();
+        current.alm.defaultAll();
+    }
+
+    [Fact]
     public void ANameAndNotesAreChangesThatLoadBackAndAWrongRootIsRefused()
     {
         var controller = Create(0);

@@ -58,4 +58,24 @@ public class ManagerHookTests
         Assert.False(model.clm.activeCL()[0]);
         Assert.Equal(0, model.uom.aos[0].getSourceType().enumIndex);
     }
+
+    [Fact]
+    public void AnActiveInputOffersTheDifferentialToTheNextInputAlsoAfterALoad()
+    {
+        var controller = new ContentController();
+        controller.CreateHardware(HardwareBuilder.HardwareDefaults[0]);
+        var model = controller.Current;
+        Assert.True(model.uim.ui[3].setSignalType(1));
+        Assert.True(model.uim.vi[2].setSignalType(1));
+        Assert.Contains(4, model.uim.ui[4].getMathfunction().validOptions);
+        Assert.Contains(4, model.uim.vi[3].getMathfunction().validOptions);
+
+        var loaded = new ContentController();
+        Assert.True(loaded.LoadXML(controller.SaveXML()));
+        var uim = loaded.Current.uim;
+        Assert.Contains(4, uim.ui[4].getMathfunction().validOptions);
+        Assert.Contains(4, uim.vi[3].getMathfunction().validOptions);
+        Assert.DoesNotContain(4, uim.ui[3].getMathfunction().validOptions);
+        Assert.DoesNotContain(4, uim.ui[2].getMathfunction().validOptions);
+    }
 }

@@ -97,8 +97,8 @@ namespace MileMex.EasySet.Core.Hardware.Alarm
             int curCount = 0;
             var buf = (from xml2 in mang.Element("als").Descendants("AL")
                        select xml2).ToArray();
-            // The array is sized for every AL element, so when one fails to load the last slots
-            // stay null and the count of failures goes out through alfails.
+            // The array is sized for every AL element and cut to the alarms that loaded, so no slot
+            // stays null; the count of failures goes out through alfails.
             this.als = new AL[realCount];
             foreach (var datasection in buf)
             {
@@ -114,9 +114,9 @@ namespace MileMex.EasySet.Core.Hardware.Alarm
                     
                 }
             }
+            Array.Resize(ref als, curCount);
 
-            // Example: five AL elements where two throw give alfails 2, with als[3] and als[4]
-            // left null.
+            // Example: five AL elements where two throw give alfails 2 and an als of three.
             alfails = realCount - curCount;
         }
 
@@ -137,8 +137,7 @@ namespace MileMex.EasySet.Core.Hardware.Alarm
             {
                 try
                 {
-                    // Null slots, such as those left by a partial load, are left out of the output
-                    // and do not count as save failures.
+                    // Null slots are left out of the output and do not count as save failures.
                     if (this.als[i] != null)
                         root.Element("als").Add(this.als[i].GetXDocument().Root);
                 }
@@ -174,8 +173,9 @@ namespace MileMex.EasySet.Core.Hardware.Alarm
         public bool Equals(ALManager other)
         {
             bool retour = true;
-            // The loop runs over the other manager's length, so a longer other array throws on
-            // indexing and a shorter one compares only the shared prefix.
+            // Managers with different alarm counts are unequal.
+            if (als.Length != other.als.Length)
+                return false;
             for (int i = 0; i < other.als.Length; i++)
             {
                 if (!als[i].Equals(other.als[i]))
@@ -302,8 +302,7 @@ namespace MileMex.EasySet.Core.Hardware.Alarm
         }
 
         /// <summary>
-        /// Only alarms whose config points at the changed input reload their range; null slots are
-        /// skipped here, unlike in the other notify loops.
+        /// Only alarms whose config points at the changed input reload their range.
         /// </summary>
         public void notifyChangedUIRange(int index)
         {

@@ -85,9 +85,8 @@ namespace MileMex.EasySet.Core.Hardware.Input
             int successes = 0;
 
             XElement[] uis = root.Element("ui").Descendants("UI").ToArray();
-            // Entries that fail to load are skipped without a gap, so failed slots stay null at
-            // the end. Each element is still read through ui[q], so a trailing null slot throws
-            // there.
+            // Entries that fail to load are skipped without a gap, and the array is then cut to
+            // the inputs that loaded.
             ui = new UI[count];
             foreach (XElement element in uis)
             {
@@ -101,6 +100,7 @@ namespace MileMex.EasySet.Core.Hardware.Input
 
                 }
             }
+            Array.Resize(ref ui, successes);
 
             uifails = count - successes;
 
@@ -124,16 +124,17 @@ namespace MileMex.EasySet.Core.Hardware.Input
 
                 }
             }
+            Array.Resize(ref vi, successes1);
 
             vifails = count1 - successes1;
 
-            // Once everything is loaded, each active input adds a differential. Here VIs pass q +
-            // 1, which is the same number used for UIs, not their own input number.
+            // Once everything is loaded, each active input offers the differential to the input
+            // after it, as setSignalType does.
             for (int q = 0; q < ui.Length; q++)
             {
                 if (ui[q].getSignalType().enumIndex != 0)
                 {
-                    differentialAdd(q + 1);
+                    differentialAdd(ui[q].Index + 1);
                 }
             }
 
@@ -141,7 +142,7 @@ namespace MileMex.EasySet.Core.Hardware.Input
             {
                 if (vi[q].getSignalType().enumIndex != 0)
                 {
-                    differentialAdd(q + 1);
+                    differentialAdd(vi[q].Index + 1);
                 }
             }
         }

@@ -85,8 +85,8 @@ namespace MileMex.EasySet.Core.Hardware.Output
             XElement[] aosx = rt.Element("aos").Descendants("AO").ToArray();
             this.aos = new AO[totalaos];
             // An entry whose constructor throws is skipped and counted as a failure. Successful
-            // entries are packed at the front of the array, so any trailing slots stay null.
-            // Loading 5 AOs with 1 failure leaves aos[4] null and sets aofails to 1.
+            // entries are packed at the front of the array, which is then cut to them.
+            // Loading 5 AOs with 1 failure leaves 4 aos and sets aofails to 1.
             foreach (XElement a in aosx)
             {
                 try
@@ -96,6 +96,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
                 }
                 catch(Exception ex){ };
             }
+            Array.Resize(ref this.aos, curao);
             // This counts entries that failed to load. It is not a count of entries that were
             // missing.
             aofails = totalaos - curao;
@@ -114,6 +115,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
                 }
                 catch (Exception ex) { };
             }
+            Array.Resize(ref this.bos, curbo);
             bofails = totalbos - curbo;
             int totalfan = rt.Element("fans").Descendants("FAN").Count();
             int curfan = 0;
@@ -128,6 +130,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
                 }
                 catch (Exception ex) { };
             }
+            Array.Resize(ref this.fans, curfan);
             fanfails = totalfan - curfan;
         }
 
@@ -196,12 +199,16 @@ namespace MileMex.EasySet.Core.Hardware.Output
         }
 
         /// <summary>
-        /// The loops run over the other manager's lengths and compare element by element, in order.
-        /// The result is true only if every compared pair is equal.
+        /// Managers with different output counts are unequal; otherwise the outputs are compared
+        /// element by element, in order. The result is true only if every compared pair is equal.
         /// </summary>
         public bool Equals(UOManager other)
         {
             bool retval = true;
+            if (this.aos.Length != other.aos.Length || this.bos.Length != other.bos.Length || this.fans.Length != other.fans.Length)
+            {
+                return false;
+            }
 
             for (int i = 0; i < other.aos.Length; i++)
             {
@@ -228,9 +235,6 @@ namespace MileMex.EasySet.Core.Hardware.Output
             return retval;
         }
 
-        /// <summary>
-        /// Every slot must be non-null. After a partial loadXML, a null slot throws here.
-        /// </summary>
         public override void defaultAll()
         {
             for(int i=0; i<this.aos.Length; i++)

@@ -56,8 +56,8 @@ namespace MileMex.EasySet.Core.Hardware.TimeSchedules
 
             XElement[] tss = root.Element("ts").Descendants("TS").ToArray();
             // The array is sized for every element, but entries that fail to load are skipped
-            // without a gap. Failed slots stay null at the end of the array, and tsfails reports
-            // how many there are.
+            // without a gap. The array is then cut to the schedules that loaded, and tsfails
+            // reports how many failed.
             ts = new TS[count];
 
             foreach (XElement element in tss)
@@ -73,6 +73,7 @@ namespace MileMex.EasySet.Core.Hardware.TimeSchedules
                 {
                 }
             }
+            Array.Resize(ref ts, successes);
 
             tsfails = count - successes;
         }
@@ -89,8 +90,7 @@ namespace MileMex.EasySet.Core.Hardware.TimeSchedules
             {
                 try
                 {
-                    // Null slots left by a partial load are skipped, and they do not count as save
-                    // failures.
+                    // Null slots are skipped, and they do not count as save failures.
                     if (ts[q] != null)
                     {
                         root.Element("ts").Add(ts[q].GetXDocument().Root);
