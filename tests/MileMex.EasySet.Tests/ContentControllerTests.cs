@@ -72,9 +72,9 @@ public class ContentControllerTests
     {
         var controller = Create(0);
         XDocument doc = controller.SaveXML();
-        // The last input, virtual input, output, fan, schedule and alarm have an index that does
+        // The last input, virtual input, output, fan, schedule, alarm and loop have an index that does
         // not parse.
-        foreach (string kind in new[] { "UI", "VI", "AO", "BO", "FAN", "TS", "AL" })
+        foreach (string kind in new[] { "UI", "VI", "AO", "BO", "FAN", "TS", "AL", "CL" })
             doc.Descendants(kind).Last().Element("index")!.Value = "x";
 
         var loaded = new ContentController();
@@ -95,6 +95,7 @@ public class ContentControllerTests
         current.uom.UpdateVersioning();
         current.tsm.UpdateVersioning();
         current.alm.UpdateVersioning();
+        current.clm.UpdateVersioning();
         Assert.Contains(current.alm.als[0].GetName(), current.alm.ToString());
         Assert.Contains(current.tsm.ts[0].GetName(), current.tsm.ToString());
         Assert.Contains(current.uom.bos[0].GetName(), current.uom.ToString());
@@ -103,6 +104,7 @@ public class ContentControllerTests
         current.uom.defaultAll();
         current.tsm.defaultAll();
         current.alm.defaultAll();
+        current.clm.defaultAll();
     }
 
     [Fact]

@@ -60,8 +60,8 @@ namespace MileMex.EasySet.Core.Hardware.ControlLoops
 
         /// <summary>
         /// Loads the loops from "cls" and the special functions from "fu". Loops that fail to
-        /// load are skipped without a gap, so failed slots stay null at the end of cls, and
-        /// clfails counts them. A special function slot is filled from its saved element, or with
+        /// load are skipped without a gap, cls is cut to the loops that loaded, and clfails
+        /// counts the failed ones. A special function slot is filled from its saved element, or with
         /// a default function when the loaded hardware uses it but the file has none (older
         /// files); clpfails counts the special functions that failed to load.
         /// </summary>
@@ -94,6 +94,7 @@ namespace MileMex.EasySet.Core.Hardware.ControlLoops
                 {
                 }
             }
+            Array.Resize(ref cls, successes);
 
             clfails = count - successes;
 
