@@ -80,21 +80,26 @@ namespace MileMex.EasySet.Core.Data
 		/// <returns></returns>
 		public override Point Clone()
 		{
+			SetPoint copy;
 			// Any type other than 1 is treated as a FloatPoint.
 			if (type == 0)
 			{
 				// Clone builds a new SetPoint from addressStub, so the copy's addresses are always
 				// the default prefixes plus the stub, whatever readAddress and writeAddress held.
-				return new SetPoint((FloatPoint)floatinternal.Clone(), addressStub);
+				copy = new SetPoint((FloatPoint)floatinternal.Clone(), addressStub);
 			}
 			else if (type == 1)
 			{
-				return new SetPoint((BoolPoint)boolinternal.Clone(), addressStub);
+				copy = new SetPoint((BoolPoint)boolinternal.Clone(), addressStub);
 			}
 			else
 			{
-				return new SetPoint((FloatPoint)floatinternal.Clone(), addressStub);
+				copy = new SetPoint((FloatPoint)floatinternal.Clone(), addressStub);
 			}
+			copy.Parameter = Parameter;
+			copy.LangIndex = LangIndex;
+			copy.HelpIndex = HelpIndex;
+			return copy;
 		}
 
 		/// <summary>

@@ -162,10 +162,8 @@ namespace MileMex.EasySet.Core.Data
             if (ps is string)
             {
                 xe.Add(new XElement(parentname));
-                // Element(parentname) returns the first child with that name, not necessarily the
-                // one just added. Repeated calls with the same parentname keep writing into the
-                // earliest one.
-                xe.Element(parentname).Add(ps);
+                // The text goes into the child just added, the last one with that name.
+                xe.Elements(parentname).Last().Add(ps);
                 return;
             }
             else
@@ -177,9 +175,8 @@ namespace MileMex.EasySet.Core.Data
                 {
                     foreach (var item in ps as IEnumerable)
                     {
-                        // Each item is added under the first element named parentname in xe. If xe
-                        // already had such a child before the call, items land in that older
-                        // element and the new one added above stays empty.
+                        // Each item is added under the last element named parentname in xe, the
+                        // wrapper just added above.
                         WriteSingleObject(xe, item, parentname);
                     }
                 }
@@ -209,32 +206,32 @@ namespace MileMex.EasySet.Core.Data
             if (ps is BoolPoint)
             {
                 BoolPoint point = ps as BoolPoint;
-                xe.Element(parentname).Add(point.GetXDocument().Root);
+                xe.Elements(parentname).Last().Add(point.GetXDocument().Root);
             }
             else if (ps is BoolArrayPoint)
             {
                 BoolArrayPoint point = ps as BoolArrayPoint;
-                xe.Element(parentname).Add(point.GetXDocument().Root);
+                xe.Elements(parentname).Last().Add(point.GetXDocument().Root);
             }
             else if (ps is EnumPoint)
             {
                 EnumPoint point = ps as EnumPoint;
-                xe.Element(parentname).Add(point.GetXDocument().Root);
+                xe.Elements(parentname).Last().Add(point.GetXDocument().Root);
             }
             else if (ps is FloatPoint)
             {
                 FloatPoint point = ps as FloatPoint;
-                xe.Element(parentname).Add(point.GetXDocument().Root);
+                xe.Elements(parentname).Last().Add(point.GetXDocument().Root);
             }
             else if (ps is IntPoint)
             {
                 IntPoint point = ps as IntPoint;
-                xe.Element(parentname).Add(point.GetXDocument().Root);
+                xe.Elements(parentname).Last().Add(point.GetXDocument().Root);
             }
             else if (ps is SetPoint)
             {
                 SetPoint point = ps as SetPoint;
-                xe.Element(parentname).Add(point.GetXDocument().Root);
+                xe.Elements(parentname).Last().Add(point.GetXDocument().Root);
             }
             else if (ps is DateTime)
             {
@@ -242,13 +239,13 @@ namespace MileMex.EasySet.Core.Data
                 // Writes local time with its UTC offset, for example 2020-01-02T03:04:05+01:00.
                 // The reading methods here do not handle DateTime, so it is not read back by this
                 // class.
-                xe.Element(parentname).Add(time.ToString("yyyy-MM-ddTHH:mm:sszzz"));
+                xe.Elements(parentname).Last().Add(time.ToString("yyyy-MM-ddTHH:mm:sszzz"));
             }
             else
             {
                 // Any other value is stored as its ToString() text. This is culture-dependent for
                 // numbers.
-                xe.Element(parentname).Add(ps.ToString());
+                xe.Elements(parentname).Last().Add(ps.ToString());
             }
         }
 
