@@ -13,21 +13,21 @@ namespace MileMex.EasySet.WindowsDesktop.Helper
         /// </summary>
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
-            string asd = string.Empty;
+            string viewName = string.Empty;
             if (item is PluginsViewModel)
             {
                 PluginsViewModel pluginsView = item as PluginsViewModel;
-                asd = pluginsView.ViewNameSelector;
+                viewName = pluginsView.ViewNameSelector;
             }
             Window mainWindow = Application.Current.MainWindow;
 
-            if (!String.IsNullOrEmpty(asd))
+            if (!String.IsNullOrEmpty(viewName))
             {
-                if (asd == "PluginsEmptyView")
+                if (viewName == "PluginsEmptyView")
                 {
                     return mainWindow.FindResource("PluginsEmptyViewTemplate") as DataTemplate;
                 }
-                else if (asd == "PluginsMainView")
+                else if (viewName == "PluginsMainView")
                 {
                     return mainWindow.FindResource("PluginsMainViewTemplate") as DataTemplate;
                 }
