@@ -23,18 +23,18 @@ namespace MileMex.EasySet.WindowsDesktop.Converters
             {
                 var window = Application.Current.MainWindow;
                 
-                var color1 = new SolidColorBrush(Color.FromRgb(253, 99, 71));
-                var color2 = new SolidColorBrush(Color.FromRgb(173, 255, 47));
+                var redColorBrush = new SolidColorBrush(Color.FromRgb(253, 99, 71));
+                var greenColorBrush = new SolidColorBrush(Color.FromRgb(173, 255, 47));
                 // The match compares text: the value's ToString must contain the brush's
                 // "#AARRGGBB" string, so only these exact opaque RGB values match. Any other
                 // colour falls through to UnsetValue.
-                if(value.ToString().Contains(color1.ToString()))
+                if(value.ToString().Contains(redColorBrush.ToString()))
                 {
                     // FindResource throws if the key is missing. "as" yields null if the resource
                     // is not a DrawingCollection.
                     return window.FindResource("CrossImagePath") as DrawingCollection;
                 }
-                if(value.ToString().Contains(color2.ToString()))
+                if(value.ToString().Contains(greenColorBrush.ToString()))
                 {
                     return window.FindResource("SuccessImagePath") as DrawingCollection;
                 }
