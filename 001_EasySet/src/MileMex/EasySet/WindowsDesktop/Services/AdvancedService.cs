@@ -112,8 +112,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                     item.SelectedSetupValueString = string.Format("{0}:{1}:{2}", myItem.Hours, myItem.Minutes, myItem.Seconds);
                     // The step takes total seconds, for example 1:02:03 gives 3723. Hours may
                     // exceed 23, since the load side adds whole days back in.
-                    int tempValue = myItem.Hours * 3600 + myItem.Minutes * 60 + myItem.Seconds;
-                    return _steps[item.StepIndex].Set(tempValue);
+                    return _steps[item.StepIndex].Set(myItem.Hours * 3600 + myItem.Minutes * 60 + myItem.Seconds);
                 }
 
 
@@ -218,10 +217,10 @@ namespace MileMex.EasySet.WindowsDesktop.Services
             {
                 // Get is called once per item, and all fields below come from that single
                 // snapshot.
-                Core.Data.Point temp = _steps[item.StepIndex].Get();
-                if (temp is EnumPoint)
+                Core.Data.Point point = _steps[item.StepIndex].Get();
+                if (point is EnumPoint)
                 {
-                    var enumValue = temp as EnumPoint;
+                    var enumValue = point as EnumPoint;
                     var myItem = item as SetupComboboxItemModel;
                     if (myItem == null)
                     {
@@ -249,9 +248,9 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                     // InvalidOperationException when no key matches.
                     myItem.DefaultValueString = string.Format("{0}", collection.First(c => c.Key == enumValue.defaultValue).Value);
                 }
-                else if (temp is FloatPoint)
+                else if (point is FloatPoint)
                 {
-                    var floatValue = temp as FloatPoint;
+                    var floatValue = point as FloatPoint;
                     var myItem = item as SetupTextItemModel;
                     if (myItem == null)
                     {
@@ -269,9 +268,9 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                         Core.Properties.Resources._242, floatValue.valueFloor,
                         Core.Properties.Resources._134, floatValue.valueCeiling);
                 }
-                else if (temp is IntPoint)
+                else if (point is IntPoint)
                 {
-                    var intValue = temp as IntPoint;
+                    var intValue = point as IntPoint;
                     //normál intesített
                     var myItem = item as SetupTextItemModel;
                     if (myItem != null)
@@ -435,9 +434,9 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                         _setupCollection[_setupCollection.IndexOf(item)] = itemTime;
                     }
                 }
-                else if (temp is BoolPoint)
+                else if (point is BoolPoint)
                 {
-                    var boolValue = temp as BoolPoint;
+                    var boolValue = point as BoolPoint;
 
                     var boolItem = item as SetupBoolItemModel;
                     if (boolItem == null)
@@ -454,9 +453,9 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                     // resource is missing.
                     boolItem.DefaultValueString = (boolValue.defaultValue ? Core.Properties.Resources._164 : Core.Properties.Resources._165) ?? "";
                 }
-                else if (temp is BoolArrayPoint)
+                else if (point is BoolArrayPoint)
                 {
-                    var boolValue = (temp as BoolArrayPoint);
+                    var boolValue = (point as BoolArrayPoint);
                     ObservableCollection<BoolItemModel> collection = new ObservableCollection<BoolItemModel>();
                     // Each flag needs a matching entry in boolLangIndexes at the same index,
                     // because the two arrays are read in step.
@@ -526,14 +525,14 @@ namespace MileMex.EasySet.WindowsDesktop.Services
         /// </summary>
         public SetupBaseItemModel UpdateIndex(int index)
         {
-            Core.Data.Point temp = _steps[index].Get();
+            Core.Data.Point point = _steps[index].Get();
             // ElementAt is used by position, so a list out of step with _steps would pair the
             // wrong item and step.
             var item = _setupCollection.ElementAt(index);
 
-            if (temp is EnumPoint)
+            if (point is EnumPoint)
             {
-                var enumValue = temp as EnumPoint;
+                var enumValue = point as EnumPoint;
                 var myItem = item as SetupComboboxItemModel;
                 if (myItem == null)
                 {
@@ -558,9 +557,9 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                 myItem.DefaultValueString = string.Format("{0}", collection.First(c => c.Key == enumValue.defaultValue).Value);
 
             }
-            else if (temp is FloatPoint)
+            else if (point is FloatPoint)
             {
-                var floatValue = temp as FloatPoint;
+                var floatValue = point as FloatPoint;
                 var myItem = item as SetupTextItemModel;
                 if (myItem == null)
                 {
@@ -577,9 +576,9 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                     Core.Properties.Resources._242, floatValue.valueFloor,
                     Core.Properties.Resources._134, floatValue.valueCeiling);
             }
-            else if (temp is IntPoint)
+            else if (point is IntPoint)
             {
-                var intValue = temp as IntPoint;
+                var intValue = point as IntPoint;
                 //normál intesített
                 var myItem = item as SetupTextItemModel;
                 if (myItem != null)
@@ -731,9 +730,9 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                     _setupCollection[index] = item = itemTime;
                 }
             }
-            else if (temp is BoolPoint)
+            else if (point is BoolPoint)
             {
-                var boolValue = temp as BoolPoint;
+                var boolValue = point as BoolPoint;
 
                 var boolItem = item as SetupBoolItemModel;
                 if (boolItem == null)
@@ -749,9 +748,9 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                 // Missing resource text is replaced by the empty string.
                 boolItem.DefaultValueString = (boolValue.defaultValue ? Core.Properties.Resources._164 : Core.Properties.Resources._165) ?? "";
             }
-            else if (temp is BoolArrayPoint)
+            else if (point is BoolArrayPoint)
             {
-                var boolValue = (temp as BoolArrayPoint);
+                var boolValue = (point as BoolArrayPoint);
                 ObservableCollection<BoolItemModel> collection = new ObservableCollection<BoolItemModel>();
                 for (int i = 0; i < boolValue.isOn.Length; i++)
                 {
