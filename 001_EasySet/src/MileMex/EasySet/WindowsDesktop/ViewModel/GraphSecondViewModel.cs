@@ -401,9 +401,9 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
             }
         }
 
-        private void ResetMsgRecieved(NotificationMessage obj)
+        private void ResetMsgRecieved(NotificationMessage message)
         {
-            if (obj.Notification == "ResetGraph")
+            if (message.Notification == "ResetGraph")
             {
                 timer.Stop();
                 // New collections are assigned through the properties so bound chart series pick
@@ -500,51 +500,51 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
 
             FillType();
 
-            foreach (var a in CurrentController.Inputs)
+            foreach (var item in CurrentController.Inputs)
             {
                 // Inputs whose names hold "SI", "UI", "DI" or "AI" all go in the UI list; "VI" inputs go
                 // in their own list. A name matching none is not offered.
-                if (a.Name.Contains("SI"))
+                if (item.Name.Contains("SI"))
                 {
-                    UI.Add(a);
+                    UI.Add(item);
                 }
-                else if (a.Name.Contains("UI"))
+                else if (item.Name.Contains("UI"))
                 {
-                    UI.Add(a);
+                    UI.Add(item);
                 }
-                else if (a.Name.Contains("DI"))
+                else if (item.Name.Contains("DI"))
                 {
-                    UI.Add(a);
+                    UI.Add(item);
                 }
-                else if (a.Name.Contains("AI"))
+                else if (item.Name.Contains("AI"))
                 {
-                    UI.Add(a);
+                    UI.Add(item);
                 }
-                else if (a.Name.Contains("VI"))
+                else if (item.Name.Contains("VI"))
                 {
-                    VI.Add(a);
+                    VI.Add(item);
                 }
 
             }
-            foreach (var a in CurrentController.ControlLoops)
+            foreach (var item in CurrentController.ControlLoops)
             {
-                CL.Add(a);
+                CL.Add(item);
             }
-            foreach (var a in CurrentController.Outputs)
+            foreach (var item in CurrentController.Outputs)
             {
-                if (a.Name.Contains("AO"))
+                if (item.Name.Contains("AO"))
                 {
-                    AO.Add(a);
+                    AO.Add(item);
                 }
                 // These are separate ifs, not else-ifs, so an output whose name matches more than
                 // one pattern shows in every matching list.
-                if (a.Name.Contains("BO") || a.Name.Contains("DO"))
+                if (item.Name.Contains("BO") || item.Name.Contains("DO"))
                 {
-                    BO.Add(a);
+                    BO.Add(item);
                 }
-                if (a.Name.Contains("FAN"))
+                if (item.Name.Contains("FAN"))
                 {
-                    FAN.Add(a);
+                    FAN.Add(item);
                 }
             }
 
@@ -561,20 +561,20 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
         public void loadStashedGraph()
         {
 
-            string[] obj = { "ObjectFirst", "ObjectSecond", "ObjectThird", "ObjectFourth" };
-            string[] strings = StorageProvider.secondGraphStash;
+            string[] buttonNames = { "ObjectFirst", "ObjectSecond", "ObjectThird", "ObjectFourth" };
+            string[] aliasName = StorageProvider.secondGraphStash;
             // Passing null rebuilds the point lists without opening the picker popup; this must
             // come before the lookups below, which index into those lists.
             AddToGraph(null);
             // Restoring only goes ahead once the controller has control loops listed, used here as
             // a sign that the point lists are filled.
-            if (strings != null && CL.Count > 0)
+            if (aliasName != null && CL.Count > 0)
             {
-                for (int i = 0; i < strings.Length; i++)
+                for (int i = 0; i < aliasName.Length; i++)
                 {
-                    if (strings[i] != null && strings[i] != "null")
+                    if (aliasName[i] != null && aliasName[i] != "null")
                     {
-                        var text = strings[i];
+                        var text = aliasName[i];
                         string id = new string(text.TakeWhile(char.IsLetter).ToArray());
                         // The stored text is a letter prefix followed by a one-based number, so
                         // "UI3" gives id "UI" and index 2. int.Parse throws if the remainder is
@@ -623,7 +623,7 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
                         };
                         // PointRecieved picks the chart slot from ButtonNameClicked, so the slot
                         // must be set before each call; stored entry i goes to slot i.
-                        this.ButtonNameClicked = obj[i];
+                        this.ButtonNameClicked = buttonNames[i];
                         PointRecieved(msg);
                     }
                 }
@@ -638,44 +638,44 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
         /// This is called after the user has selected the item to add to graph.
         /// This is the initalisation of the data, which is then updated by ontimer.
         /// </summary>
-        /// <param name="obj"></param>
-        internal void PointRecieved(MessageGraphModel obj)
+        /// <param name="message"></param>
+        internal void PointRecieved(MessageGraphModel message)
         {
-            if (obj.PointCollection != null)
+            if (message.PointCollection != null)
             {
-                if (obj.Title == Resources._267)
+                if (message.Title == Resources._267)
                 {
                     switch (this.ButtonNameClicked)
                     {
                         case ("ObjectFirst"):
                             {
                                 FirstSelected = 1;
-                                objects[0] = obj.PointCollection;
-                                GraphButtonName1 = obj.Name;
+                                objects[0] = message.PointCollection;
+                                GraphButtonName1 = message.Name;
                                 initialiseData(0);
                             }
                             break;
                         case ("ObjectSecond"):
                             {
                                 SecondSelected = 1;
-                                objects[1] = obj.PointCollection;
-                                GraphButtonName2 = obj.Name;
+                                objects[1] = message.PointCollection;
+                                GraphButtonName2 = message.Name;
                                 initialiseData(1);
                             }
                             break;
                         case ("ObjectThird"):
                             {
                                 ThirdSelected = 1;
-                                objects[2] = obj.PointCollection;
-                                GraphButtonName3 = obj.Name;
+                                objects[2] = message.PointCollection;
+                                GraphButtonName3 = message.Name;
                                 initialiseData(2);
                             }
                             break;
                         case ("ObjectFourth"):
                             {
                                 FourthSelected = 1;
-                                objects[3] = obj.PointCollection;
-                                GraphButtonName4 = obj.Name;
+                                objects[3] = message.PointCollection;
+                                GraphButtonName4 = message.Name;
                                 initialiseData(3);
                             }
                             break;
@@ -719,10 +719,10 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
                     break;
             }
 
-            var temp = new Models.Datum[data.Length];
+            var newDatums = new Models.Datum[data.Length];
             for (int i = 0; i < data.Length; i++)
             {
-                temp[i] = new Models.Datum
+                newDatums[i] = new Models.Datum
                 {
                     time = data[i].Time,
                     value = data[i].Value
@@ -732,28 +732,28 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
             switch (objIndex)
             {
                 case 0:
-                    Data = new RadObservableCollection<Datum>(temp);
+                    Data = new RadObservableCollection<Datum>(newDatums);
                     break;
                 case 1:
-                    Data2 = new RadObservableCollection<Datum>(temp);
+                    Data2 = new RadObservableCollection<Datum>(newDatums);
                     break;
                 case 2:
-                    Data3 = new RadObservableCollection<Datum>(temp);
+                    Data3 = new RadObservableCollection<Datum>(newDatums);
                     break;
                 case 3:
-                    Data4 = new RadObservableCollection<Datum>(temp);
+                    Data4 = new RadObservableCollection<Datum>(newDatums);
                     break;
             }
 
         }
 
-        private Core.Data.Datum[] AddGraph(Objects obj, int index)
+        private Core.Data.Datum[] AddGraph(Objects type, int index)
         {
-            return CurrentController.ContentController.VectorComms.LiveDataManager.getData(obj, index);
+            return CurrentController.ContentController.VectorComms.LiveDataManager.getData(type, index);
         }
-        private Core.Data.Datum AddMostRecent(Objects obj, int index)
+        private Core.Data.Datum AddMostRecent(Objects type, int index)
         {
-            return CurrentController.ContentController.VectorComms.LiveDataManager.getMostRecent(obj, index);
+            return CurrentController.ContentController.VectorComms.LiveDataManager.getMostRecent(type, index);
         }
 
 
@@ -806,47 +806,47 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
             {
                 if (objects[i] != null)
                 {
-                    Core.Data.Datum dat = new Core.Data.Datum();
-                    // Same type-name mapping as initialiseData. For an unmatched name dat stays a
+                    Core.Data.Datum dataPoint = new Core.Data.Datum();
+                    // Same type-name mapping as initialiseData. For an unmatched name dataPoint stays a
                     // default Datum, whose year fails the check below, so nothing is plotted.
                     switch (objects[i].GetType().Name)
                     {
                         case ("AO"):
-                            dat = AddMostRecent(Objects.AO, objects[i].Index);
+                            dataPoint = AddMostRecent(Objects.AO, objects[i].Index);
                             break;
                         case ("BO"):
-                            dat = AddMostRecent(Objects.BO, objects[i].Index);
+                            dataPoint = AddMostRecent(Objects.BO, objects[i].Index);
                             break;
                         case ("CL"):
-                            dat = AddMostRecent(Objects.CL, objects[i].Index);
+                            dataPoint = AddMostRecent(Objects.CL, objects[i].Index);
                             break;
                         case ("FAN"):
-                            dat = AddMostRecent(Objects.FAN, objects[i].Index);
+                            dataPoint = AddMostRecent(Objects.FAN, objects[i].Index);
                             break;
                         case ("UI"):
-                            dat = AddMostRecent(Objects.UI, objects[i].Index);
+                            dataPoint = AddMostRecent(Objects.UI, objects[i].Index);
                             break;
                         case ("VI"):
-                            dat = AddMostRecent(Objects.VI, objects[i].Index);
+                            dataPoint = AddMostRecent(Objects.VI, objects[i].Index);
                             break;
                     }
                     // A sample whose time is not after the year 2000 (such as a default DateTime)
                     // is treated as having no live data yet and is not plotted.
-                    if (dat.Time.Year > 2000)
+                    if (dataPoint.Time.Year > 2000)
                     {
                         switch (i)
                         {
                             case 0:
-                                AddGraphPoint(Data, dat);
+                                AddGraphPoint(Data, dataPoint);
                                 break;
                             case 1:
-                                AddGraphPoint(Data2, dat);
+                                AddGraphPoint(Data2, dataPoint);
                                 break;
                             case 2:
-                                AddGraphPoint(Data3, dat);
+                                AddGraphPoint(Data3, dataPoint);
                                 break;
                             case 3:
-                                AddGraphPoint(Data4, dat);
+                                AddGraphPoint(Data4, dataPoint);
                                 break;
                         }
                     }
@@ -868,7 +868,7 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
                 // min 12 gives 12 - 1.2 = 10.8, so 10; min -7 gives -7 - 0.7 = -7.7, so -8. A
                 // result of exactly 0 becomes -5 so a series sitting on zero is not drawn on the
                 // bottom edge.
-                MinValue = (int)(Math.Floor((double)MaxMinVal.Min() - Math.Abs(MaxMinVal.Min() * .1)));
+                MinValue = (int)(Math.Floor(MaxMinVal.Min() - Math.Abs(MaxMinVal.Min() * .1)));
                 if (MinValue == 0) { MinValue = -5; }
             }
             Data.ResumeNotifications();

@@ -296,11 +296,11 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
             }
         }
 
-        private void ResetMsgRecieved(NotificationMessage obj)
+        private void ResetMsgRecieved(NotificationMessage message)
         {
 
             // When reset is required on the live graph, this will be called
-            if(obj.Notification == "ResetGraph")
+            if(message.Notification == "ResetGraph")
             {
                 // The timer is stopped while the four series are replaced, so no tick runs in
                 // between; new collections are assigned so the chart rebinds through the setters.
@@ -528,10 +528,10 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
             }
         }
 
-        internal void PointRecieved(MessageGraphModel obj)
+        internal void PointRecieved(MessageGraphModel message)
         {
             // Checks to see if the name is from Graph Options and sets up graph
-            if (obj.PointCollection != null && obj.Title == Core.Properties.Resources._266)
+            if (message.PointCollection != null && message.Title == Core.Properties.Resources._266)
             {
 
                 // The target slot comes from the last button clicked, so ButtonNameClicked must be
@@ -540,26 +540,26 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
                 {
                     case "ObjectFirst":
                         FirstSelected = 1;
-                        objects[0] = obj.PointCollection;
-                        GraphButtonName1 = obj.Name;
+                        objects[0] = message.PointCollection;
+                        GraphButtonName1 = message.Name;
                         initialiseData(0);
                         break;
                     case "ObjectSecond":
                         SecondSelected = 1;
-                        objects[1] = obj.PointCollection;
-                        GraphButtonName2 = obj.Name;
+                        objects[1] = message.PointCollection;
+                        GraphButtonName2 = message.Name;
                         initialiseData(1);
                         break;
                     case "ObjectThird":
                         ThirdSelected = 1;
-                        objects[2] = obj.PointCollection;
-                        GraphButtonName3 = obj.Name;
+                        objects[2] = message.PointCollection;
+                        GraphButtonName3 = message.Name;
                         initialiseData(2);
                         break;
                     case "ObjectFourth":
                         FourthSelected = 1;
-                        objects[3] = obj.PointCollection;
-                        GraphButtonName4 = obj.Name;
+                        objects[3] = message.PointCollection;
+                        GraphButtonName4 = message.Name;
                         initialiseData(3);
                         break;
                 }
@@ -627,14 +627,14 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
             }
         }
 
-        private Core.Data.Datum[] AddGraph(Objects obj, int index)
+        private Core.Data.Datum[] AddGraph(Objects type, int index)
         {
-            return CurrentController.ContentController.VectorComms.LiveDataManager.getData(obj, index);
+            return CurrentController.ContentController.VectorComms.LiveDataManager.getData(type, index);
         }
 
-        private Core.Data.Datum AddMostRecent(Objects obj, int index)
+        private Core.Data.Datum AddMostRecent(Objects type, int index)
         {
-            return CurrentController.ContentController.VectorComms.LiveDataManager.getMostRecent(obj, index);
+            return CurrentController.ContentController.VectorComms.LiveDataManager.getMostRecent(type, index);
         }
 
         /// <summary>
