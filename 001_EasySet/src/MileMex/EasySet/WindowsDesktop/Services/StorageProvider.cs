@@ -169,7 +169,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
             }
         }
 
-        public static void SaveTextFile(string s, string fileName = "")
+        public static void SaveTextFile(string text, string fileName = "")
         {
             SaveFileDialog saveFileDialog = new SaveFileDialog { FileName = fileName, DefaultExt = "txt", Filter = "TXT |*.txt", InitialDirectory = userDirectory };
             if (saveFileDialog.ShowDialog() != DialogResult.OK)
@@ -177,7 +177,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
             try
             {
                 userDirectory = System.IO.Path.GetDirectoryName(saveFileDialog.FileName);
-                File.WriteAllText(saveFileDialog.FileName, s);
+                File.WriteAllText(saveFileDialog.FileName, text);
                 new ResultPopupView(new ResultPopupViewModel(new ResultPopup(Core.Properties.Resources._6014, Core.Properties.Resources._6022, ResultPopup.PopupBackgroundColors.Success)));
             }
             catch (Exception)
@@ -709,11 +709,11 @@ namespace MileMex.EasySet.WindowsDesktop.Services
         /// Marshals the popup onto the WPF UI thread, so it can be called from background loading
         /// code.
         /// </summary>
-        private static void ShowPopupMsg(string header, string message, ResultPopup.PopupBackgroundColors indexColor)
+        private static void ShowPopupMsg(string header, string message, ResultPopup.PopupBackgroundColors color)
         {
             System.Windows.Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
             {
-                new ResultPopupView(new ResultPopupViewModel(new ResultPopup(header, message, indexColor)));
+                new ResultPopupView(new ResultPopupViewModel(new ResultPopup(header, message, color)));
             }));
         }
         #endregion

@@ -652,7 +652,7 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
 
             // The document and folder are taken now on the calling thread, from the item selected
             // at click time, before the background work starts.
-            var t = GetSingleTemplatePath();
+            var documentAndPath = GetSingleTemplatePath();
 
             Task exportTask = new Task(() => { IsBusyIndicator(true); }, exportToken);
 
@@ -663,7 +663,7 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
                 {
                     // Leading spaces are removed from the description before it becomes part of
                     // the saved template.
-                    StorageProvider.SaveTemplate(t.Item1, t.Item2, ProgramLocator.SelectedProgramItem.Point.GetType().Name, SaveTemplateDescription.TrimStart());
+                    StorageProvider.SaveTemplate(documentAndPath.Item1, documentAndPath.Item2, ProgramLocator.SelectedProgramItem.Point.GetType().Name, SaveTemplateDescription.TrimStart());
                 });
             }
             catch (AggregateException ae)
@@ -851,13 +851,13 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
 
         private void FillTemplateSingleCollection()
         {
-            var t = GetSingleTemplatePath();
+            var documentAndPath = GetSingleTemplatePath();
             // The current document of the selected item is kept alongside the listed templates.
-            CurrentDocument = t.Item1;
+            CurrentDocument = documentAndPath.Item1;
 
             // The single-template path has no trailing separator, so one is added here.
-            var defaultPath = $"{t.Item2}\\Default\\";
-            var userPath = $"{t.Item2}\\User\\";
+            var defaultPath = $"{documentAndPath.Item2}\\Default\\";
+            var userPath = $"{documentAndPath.Item2}\\User\\";
 
             TemplatesSingle = GetPathesCollection(defaultPath, userPath);
         }
