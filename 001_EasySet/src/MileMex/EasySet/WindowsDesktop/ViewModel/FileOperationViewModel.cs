@@ -1329,7 +1329,7 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
         /// </summary>
         public FileOperationViewModel()
         {
-            // The subscription is never removed in the code shown, so the static ConnectionModel
+            // The subscription is never removed, so the static ConnectionModel
             // event holds a reference to every instance created and each one keeps updating on
             // connection changes.
             ConnectionModel.ConnectionChanged += new EventHandler(ConnectionChanged);
