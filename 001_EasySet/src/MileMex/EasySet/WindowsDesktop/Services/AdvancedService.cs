@@ -16,7 +16,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
 
         private const int TimeFormatHoursMinutes = 109;
         private const int TimeFormatHoursMinutesSeconds = 112;
-        private const int TimeFormatMinutesSeconds = 113;
+        private const int TimeFormatShortHoursMinutes = 113;
 
         /// <summary>
         /// Read through the current item on every access, so it always reflects the wizard
@@ -116,7 +116,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                 }
 
 
-                if (item.Format == TimeFormatMinutesSeconds)
+                if (item.Format == TimeFormatShortHoursMinutes)
                 {
                     var myItem = item as SetupShortTimeItemModel;
                     item.SelectedSetupValueString = string.Format("{0}:{1}", myItem.Hours, myItem.Minutes);
@@ -396,9 +396,9 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                         };
                         _setupCollection[_setupCollection.IndexOf(item)] = itemTime;
                     }
-                    if (intValue.unit == TimeFormatMinutesSeconds)
+                    if (intValue.unit == TimeFormatShortHoursMinutes)
                     {
-                        //mm ss
+                        //hh mm
                         var defaultParsed = default(TimeSpan);
                         // Values are taken as minutes. Days are not added here, so only the 0..23
                         // hour part of a value is shown.
@@ -694,9 +694,9 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                     _setupCollection[index] = item = itemTime;
 
                 }
-                if (intValue.unit == TimeFormatMinutesSeconds)
+                if (intValue.unit == TimeFormatShortHoursMinutes)
                 {
-                    //mm ss
+                    //hh mm
                     var defaultParsed = default(TimeSpan);
                     defaultParsed = defaultParsed.Add(TimeSpan.FromMinutes(intValue.defaultValue));
 
@@ -1002,9 +1002,9 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                                 Seconds = parsedValue.Seconds
                             };
                         }
-                        else if (intItem.unit == TimeFormatMinutesSeconds) //mm ss
+                        else if (intItem.unit == TimeFormatShortHoursMinutes) //hh mm
                         {
-                            //mm ss
+                            //hh mm
                             var defaultParsed = default(TimeSpan);
                             // Values are read as minutes. Hours is the 0..23 part of the TimeSpan,
                             // and days are not added.
