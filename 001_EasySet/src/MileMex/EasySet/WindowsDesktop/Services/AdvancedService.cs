@@ -1088,7 +1088,7 @@ namespace MileMex.EasySet.WindowsDesktop.Services
                             StepIndex = _steps.ToList().IndexOf(step),
                             BoolArray = collection,
                             DefaultValue = boolPoint.defaultValue,
-                            SetupItemValue = (item as BoolArrayPoint).isOn,
+                            SetupItemValue = boolPoint.isOn,
                             DefaultValueString = string.Format("{0}", boolPoint.defaultValue),
                         };
                         (itemModel as SetupBoolArrayItemModel).SelectedSetupValueString = selectedValue;

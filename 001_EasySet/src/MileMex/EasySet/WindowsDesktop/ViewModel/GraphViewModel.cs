@@ -790,7 +790,7 @@ namespace MileMex.EasySet.WindowsDesktop.ViewModel
         private void UpdateAlignmentDate()
         {
             // When alignment is on, it follows the last tick time; when it is off, it is cleared.
-            this.AlignmentDate = this.useAlignmentDate ? (DateTime?)lastDate : (DateTime?)null;
+            this.AlignmentDate = this.useAlignmentDate ? lastDate : (DateTime?)null;
         }
 
         public RelayCommand<string> AddToGraphCommand
