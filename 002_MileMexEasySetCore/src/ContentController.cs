@@ -145,8 +145,8 @@ namespace MileMex.EasySet.Core
                             Current.locationLongtitude == Original.locationLongtitude &&
                             Current.locationLatitude == Original.locationLatitude);
 
-            bool lcdChanges = !Current.alm.Equals(Original.alm);
-            bool uiChanges = !Current.clm.Equals(Original.clm);
+            bool alm = !Current.alm.Equals(Original.alm);
+            bool clm = !Current.clm.Equals(Original.clm);
             bool uim = !Current.uim.Equals(Original.uim);
             bool uom = !Current.uom.Equals(Original.uom);
             bool tsm = !Current.tsm.Equals(Original.tsm);
@@ -155,7 +155,7 @@ namespace MileMex.EasySet.Core
 
             try
             {
-                return lcdChanges || uiChanges || uim || uom || tsm || upm || pm || configurationChanges;
+                return alm || clm || uim || uom || tsm || upm || pm || configurationChanges;
             }
             catch(Exception)
             {
@@ -193,11 +193,11 @@ namespace MileMex.EasySet.Core
 
             List<PointCollection> list = new List<PointCollection>();
             // Floating outputs use pairs of binary outputs; only the even index of each complete
-            // pair is listed, so 5 outputs give indices 0 and 2.
+            // parts is listed, so 5 outputs give indices 0 and 2.
             for (int o = 0; o < Current.uom.bos.Length; o++)
             {
                 if (o % 2 == 0 && o + 1 < Current.uom.bos.Length)
-                    list.Add((PointCollection)Current.uom.bos[o]);
+                    list.Add(Current.uom.bos[o]);
             }
 
             string doFloatJson = buildJsonArrayOfNames(list);
@@ -235,35 +235,35 @@ namespace MileMex.EasySet.Core
         {
             // Braces, quotes and opening brackets are removed and the text is split on closing
             // brackets, leaving one "key: a, b, c" chunk per array.
-            string[] strArray = jsonFile.Replace("{", "").Replace("}", "").Replace("\"", "").Replace("[", "").Split(']');
-            for (int i = 0; i < strArray.Length; i++)
+            string[] chunks = jsonFile.Replace("{", "").Replace("}", "").Replace("\"", "").Replace("[", "").Split(']');
+            for (int i = 0; i < chunks.Length; i++)
             {
                 // Splitting on a colon cuts off any name containing one; the error texts are
                 // dropped because their key matches no branch.
-                string[] j = strArray[i].Split(':');
-                if (j[0].Contains("cName"))
+                string[] parts = chunks[i].Split(':');
+                if (parts[0].Contains("cName"))
                 {
-                    Current.site = j[1].Replace(",", "").Trim();
+                    Current.site = parts[1].Replace(",", "").Trim();
                 }
-                else if (j[0].Contains("ui"))
+                else if (parts[0].Contains("ui"))
                 {
                     List<PointCollection> l = new List<Hardware.PointCollection>();
                     l.AddRange(Current.uim.ui);
                     l.AddRange(Current.uim.vi);
-                    setNames(l, j[1]);
+                    setNames(l, parts[1]);
                 }
-                else if (j[0].Contains("ao"))
-                    setNames(new List<Hardware.PointCollection>(Current.uom.aos), j[1]);
-                else if (j[0].Contains("lp"))
-                    setNames(new List<Hardware.PointCollection>(Current.clm.cls), j[1]);
-                else if (j[0].Contains("doBin"))
-                    setNames(new List<Hardware.PointCollection>(Current.uom.bos), j[1]);
-                else if (j[0].Contains("doFan"))
-                    setNames(new List<Hardware.PointCollection>(Current.uom.fans), j[1]);
-                else if (j[0].Contains("al"))
-                    setNames(new List<Hardware.PointCollection>(Current.alm.als), j[1]);
-                else if (j[0].Contains("ts"))
-                    setNames(new List<Hardware.PointCollection>(Current.tsm.ts), j[1]);
+                else if (parts[0].Contains("ao"))
+                    setNames(new List<Hardware.PointCollection>(Current.uom.aos), parts[1]);
+                else if (parts[0].Contains("lp"))
+                    setNames(new List<Hardware.PointCollection>(Current.clm.cls), parts[1]);
+                else if (parts[0].Contains("doBin"))
+                    setNames(new List<Hardware.PointCollection>(Current.uom.bos), parts[1]);
+                else if (parts[0].Contains("doFan"))
+                    setNames(new List<Hardware.PointCollection>(Current.uom.fans), parts[1]);
+                else if (parts[0].Contains("al"))
+                    setNames(new List<Hardware.PointCollection>(Current.alm.als), parts[1]);
+                else if (parts[0].Contains("ts"))
+                    setNames(new List<Hardware.PointCollection>(Current.tsm.ts), parts[1]);
             }
             return true;
         }
