@@ -66,9 +66,7 @@ namespace MileMex.EasySet.Core.Data
         /// </summary>
         public override Point Clone()
         {
-            List<int> list = validOptions.ToList();
-            int[] langs = (int[])boolLangIndexes.Clone();
-            return new BoolArrayPoint((bool[])isOn.Clone(), (bool[])defaultValue.Clone(), langs, list, Parameter, LangIndex, HelpIndex);
+            return new BoolArrayPoint((bool[])isOn.Clone(), (bool[])defaultValue.Clone(), (int[])boolLangIndexes.Clone(), validOptions.ToList(), Parameter, LangIndex, HelpIndex);
         }
         public XDocument GetXDocument()
         {

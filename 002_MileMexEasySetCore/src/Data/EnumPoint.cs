@@ -58,10 +58,9 @@ namespace MileMex.EasySet.Core.Data
       }
       public override Point Clone()
       {
-          List<int> aList = validOptions.ToList();
           // The list is copied, but the array copy is shallow. If Option is a reference type, the
           // clone shares its Option objects.
-          return new EnumPoint(this.enumIndex, this.defaultValue, this.enumPoints.Clone() as Option[], aList, this.Parameter, this.LangIndex, HelpIndex);
+          return new EnumPoint(this.enumIndex, this.defaultValue, this.enumPoints.Clone() as Option[], validOptions.ToList(), this.Parameter, this.LangIndex, HelpIndex);
       }
       public XDocument GetXDocument()
       {

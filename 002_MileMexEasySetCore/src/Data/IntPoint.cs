@@ -115,7 +115,7 @@ namespace MileMex.EasySet.Core.Data
         {
             if (obj == null)
                 return false;
-            else if (base.Equals((Point)obj) && this.value == obj.value && this.defaultValue == obj.defaultValue &&
+            else if (base.Equals(obj) && this.value == obj.value && this.defaultValue == obj.defaultValue &&
                 this.valueCeiling == obj.valueCeiling && this.valueFloor == obj.valueFloor && this.unit == obj.unit)
             {
                 return true;

@@ -156,12 +156,12 @@ namespace MileMex.EasySet.Core.Data
 			// A missing element makes Element return null, and reading .Value then throws
 			// NullReferenceException.
 			type = Convert.ToInt16(root.Element("type").Value);
-			addressStub = Convert.ToString(root.Element("addressStub").Value);
+			addressStub = root.Element("addressStub").Value;
 
 			// readAddress and writeAddress are restored as saved, with the prefix already
 			// included, so they are not rebuilt from addressStub.
-			readAddress = Convert.ToString(root.Element("readAddress").Value);
-			writeAddress = Convert.ToString(root.Element("writeAddress").Value);
+			readAddress = root.Element("readAddress").Value;
+			writeAddress = root.Element("writeAddress").Value;
 
 			object temp;
 
