@@ -82,7 +82,7 @@ namespace MileMex.EasySet.Core.Data
 		{
 			SetPoint copy;
 			// Any type other than 1 is treated as a FloatPoint.
-			if (type == 0)
+			if (type == Types.ADC10)
 			{
 				// Clone builds a new SetPoint from addressStub, so the copy's addresses are always
 				// the default prefixes plus the stub, whatever readAddress and writeAddress held.
@@ -118,7 +118,7 @@ namespace MileMex.EasySet.Core.Data
 				new XElement("type", type)
 			);
 
-			if (type == 0)
+			if (type == Types.ADC10)
 			{
 				Util.WriteObjectSingleOrArray(root, floatinternal, "floatinternal");
 			}
@@ -167,7 +167,7 @@ namespace MileMex.EasySet.Core.Data
 
 			// Any type other than 0 is read back from "boolinternal". GetXDocument instead writes
 			// any type other than 1 as "floatinternal".
-			if (type == 0)
+			if (type == Types.ADC10)
 			{
 				Util.ReadObjectSingleOrArray(root, "floatinternal", typeof(FloatPoint), out temp);
 				floatinternal = (FloatPoint)temp;
