@@ -165,7 +165,7 @@ namespace MileMex.EasySet.Core.Hardware
         {
 
             SetProductSeries(hardware.Series);
-            Type = (int)hardware.Type;
+            Type = hardware.Type;
 
             _FIRMWAREMAJOR = hardware._FIRMWAREMAJOR;
             _FIRMWAREMINOR = hardware._FIRMWAREMINOR;

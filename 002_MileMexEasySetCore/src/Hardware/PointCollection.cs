@@ -864,7 +864,7 @@ namespace MileMex.EasySet.Core.Hardware
             // the type: int, float, bool or a two-element bool array.
             if (format == 0x01 || format == 0x02 || format == 0x04 || format == 0x06 || format == 0x07 || format == 0x08 ||
                                         format == 0x0a || format == 0x0b || format == 0x0c || format == 0x13 || format >= 0x80)
-                return (int)1;
+                return 1;
 
             else if (format == 0x03 || format == 0x05 || format == 0x0e || format == 0x0f || format == 0x10 || format == 0x11 || format == 0x12)
                 return (float)(1.333);
@@ -1009,7 +1009,7 @@ namespace MileMex.EasySet.Core.Hardware
                         rs = (float)(((valuesL) - 127) * 2);
                     else
                         rs = (float)(((valuesL) - 127));
-                    rs *= (float)max;
+                    rs *= max;
                     return rs;
                 case 0x0f:
                     // Format 0x0f is the count times min, max and res, doubled for Fahrenheit.
@@ -1092,7 +1092,7 @@ namespace MileMex.EasySet.Core.Hardware
                 for (int i = 0; i < 7; i++)
                 {
                     reOrder[i] = Convert.ToBoolean(data & 0b00000001);
-                    data = (byte)((byte)data >> 1);
+                    data = (byte)(data >> 1);
                 }
                 return reOrder;
             }
@@ -1104,7 +1104,7 @@ namespace MileMex.EasySet.Core.Hardware
                 for (int i = 0; i < 8; i++)
                 {
                     reOrder[i] = Convert.ToBoolean(data & 0b00000001);
-                    data = (byte)((byte)data >> 1);
+                    data = (byte)(data >> 1);
                 }
                 return reOrder;
             }
@@ -1139,7 +1139,7 @@ namespace MileMex.EasySet.Core.Hardware
             else if (format == 0x03 || format == 0x05 || format == 0x0e || format == 0x0f || format == 0x10 || format == 0x11 || format == 0x12)
             {
                 if (value.GetType().Equals(typeof(int)))
-                    return packetFloatWrite((float)Convert.ToSingle(value), format, ui);
+                    return packetFloatWrite(Convert.ToSingle(value), format, ui);
                 else
                     try
                     {
