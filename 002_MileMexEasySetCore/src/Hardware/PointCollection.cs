@@ -152,9 +152,9 @@ namespace MileMex.EasySet.Core.Hardware
         {
             if (read != null)
             {
-                Type cls = write.GetType();
-                Type qlass = read.GetType();
-                if (cls.IsArray && qlass.IsArray)
+                Type writeType = write.GetType();
+                Type readType = read.GetType();
+                if (writeType.IsArray && readType.IsArray)
                 {
                     Array readArray = (Array)read;
                     Array writeArray = (Array)write;
@@ -164,7 +164,7 @@ namespace MileMex.EasySet.Core.Hardware
                         ReadObjectValue(readArray.GetValue(i), writeArray.GetValue(i));
                     }
                 }
-                else if (!cls.IsArray && !qlass.IsArray)
+                else if (!writeType.IsArray && !readType.IsArray)
                 {
                     ReadObjectValue(read, write);
                 }
