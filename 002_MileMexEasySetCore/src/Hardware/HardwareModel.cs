@@ -206,19 +206,19 @@ namespace MileMex.EasySet.Core.Hardware
             // Set before the managers load, which may resolve points through PointCollection.
             PointCollection.Hardware = this;
 
-            int idx;
-            int uidx;
+            int uifails;
+            int vifails;
             // Order matters: inputs, plugins, user settings and loops load before outputs,
-            // schedules and alarms, which may reference them. The out indexes are not used here.
+            // schedules and alarms, which may reference them. The fail counts are not used here.
             if (xroot.Element("uim").Element("UIManager") != null)
             {
-                uim.loadXML(new XDocument(xroot.Element("uim").Element("UIManager")), meta, out idx, out uidx);
+                uim.loadXML(new XDocument(xroot.Element("uim").Element("UIManager")), meta, out uifails, out vifails);
             }
 
-            int pidx;
+            int pluginfails;
             if (xroot.Element("pm").Element("PluginManager") != null)
             {
-                pm = new PluginManager(new XDocument(xroot.Element("pm").Element("PluginManager")), meta, out pidx);
+                pm = new PluginManager(new XDocument(xroot.Element("pm").Element("PluginManager")), meta, out pluginfails);
             }
 
             if (xroot.Element("upm").Element("UP") != null)
@@ -226,31 +226,31 @@ namespace MileMex.EasySet.Core.Hardware
                 upm = new UP(new XDocument(xroot.Element("upm").Element("UP")), meta);
             }
 
-            int clidx;
-            int clpidx;
+            int clfails;
+            int clpfails;
             if (xroot.Element("clm").Element("CLManager") != null)
             {
-                clm.loadXML(new XDocument(xroot.Element("clm").Element("CLManager")), meta, out clidx, out clpidx);
+                clm.loadXML(new XDocument(xroot.Element("clm").Element("CLManager")), meta, out clfails, out clpfails);
             }
 
-            int aidx;
-            int oidx;
-            int ouidx;
+            int aofails;
+            int bofails;
+            int fanfails;
             if (xroot.Element("uom").Element("UOManager") != null)
             {
-                uom.loadXML(new XDocument(xroot.Element("uom").Element("UOManager")), meta, out aidx, out oidx, out ouidx);
+                uom.loadXML(new XDocument(xroot.Element("uom").Element("UOManager")), meta, out aofails, out bofails, out fanfails);
             }
 
-            int tsidx;
+            int tsfails;
             if (xroot.Element("tsm").Element("TSManager") != null)
             {
-                tsm.loadXML(new XDocument(xroot.Element("tsm").Element("TSManager")), meta, out tsidx);
+                tsm.loadXML(new XDocument(xroot.Element("tsm").Element("TSManager")), meta, out tsfails);
             }
 
-            int alidx;
+            int alfails;
             if (xroot.Element("alm").Element("ALManager") != null)
             {
-                alm.loadXML(new XDocument(xroot.Element("alm").Element("ALManager")), meta, out alidx);
+                alm.loadXML(new XDocument(xroot.Element("alm").Element("ALManager")), meta, out alfails);
             }
 
             if (xroot.Element("controlUse") != null)
@@ -265,13 +265,13 @@ namespace MileMex.EasySet.Core.Hardware
             // Both ',' and '.' become the current culture's separator so float.Parse accepts
             // either. A value with both, such as "1.234,5", then has two separators and fails to
             // parse.
-            var num = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            var separator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 
             if (xroot.Element("locationLongtitude") != null)
-                locationLongtitude = float.Parse(xroot.Element("locationLongtitude").Value.Replace(",", num).Replace(".", num));
+                locationLongtitude = float.Parse(xroot.Element("locationLongtitude").Value.Replace(",", separator).Replace(".", separator));
 
             if (xroot.Element("locationLatitude") != null)
-                locationLatitude = float.Parse(xroot.Element("locationLatitude").Value.Replace(",", num).Replace(".", num));
+                locationLatitude = float.Parse(xroot.Element("locationLatitude").Value.Replace(",", separator).Replace(".", separator));
 
             if (xroot.Element("author") != null)
                 author = xroot.Element("author").Value;
@@ -326,35 +326,35 @@ namespace MileMex.EasySet.Core.Hardware
 
             if (alm != null)
             {
-                int alidx;
-                xsys.Element("alm").Add(alm.GetXDocument(out alidx).Root);
+                int alsavefail;
+                xsys.Element("alm").Add(alm.GetXDocument(out alsavefail).Root);
             }
             if (clm != null)
             {
-                int clidx, clpidx;
-                xsys.Element("clm").Add(clm.GetXDocument(out clidx, out clpidx).Root);
+                int clsavefail, clpsavefail;
+                xsys.Element("clm").Add(clm.GetXDocument(out clsavefail, out clpsavefail).Root);
             }
             if (uim != null)
             {
-                int idx, uidx;
-                xsys.Element("uim").Add(uim.GetXDocument(out idx, out uidx).Root);
+                int uisavefail, visavefail;
+                xsys.Element("uim").Add(uim.GetXDocument(out uisavefail, out visavefail).Root);
             }
             if (pm != null)
             {
-                int pidx;
-                xsys.Element("pm").Add(pm.GetXDocument(out pidx).Root);
+                int pluginsavefail;
+                xsys.Element("pm").Add(pm.GetXDocument(out pluginsavefail).Root);
             }
             if (upm != null)
                 xsys.Element("upm").Add(upm.GetXDocument().Root);
             if (uom != null)
             {
-                int aidx, oidx, ouidx;
-                xsys.Element("uom").Add(uom.GetXDocument(out aidx, out oidx, out ouidx).Root);
+                int aosavefail, bosavefail, fansavefail;
+                xsys.Element("uom").Add(uom.GetXDocument(out aosavefail, out bosavefail, out fansavefail).Root);
             }
             if (tsm != null)
             {
-                int tsidx;
-                xsys.Element("tsm").Add(tsm.GetXDocument(out tsidx).Root);
+                int tssavefail;
+                xsys.Element("tsm").Add(tsm.GetXDocument(out tssavefail).Root);
             }
 
             // Each value becomes a child element of the same name that loadXML reads back.
