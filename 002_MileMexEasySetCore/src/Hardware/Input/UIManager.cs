@@ -105,28 +105,28 @@ namespace MileMex.EasySet.Core.Hardware.Input
             uifails = count - successes;
 
             //VIs
-            int count1 = root.Element("vi").Descendants("VI").Count();
-            int successes1 = 0;
+            int viCount = root.Element("vi").Descendants("VI").Count();
+            int viSuccesses = 0;
 
             XElement[] vis = root.Element("vi").Descendants("VI").ToArray();
 
-            vi = new VI[count1];
+            vi = new VI[viCount];
 
             foreach (XElement element in vis)
             {
                 try
                 {
-                    vi[successes1] = new VI(new XDocument(element), includeMeta, this);
-                    successes1++;
+                    vi[viSuccesses] = new VI(new XDocument(element), includeMeta, this);
+                    viSuccesses++;
                 }
                 catch (Exception e)
                 {
 
                 }
             }
-            Array.Resize(ref vi, successes1);
+            Array.Resize(ref vi, viSuccesses);
 
-            vifails = count1 - successes1;
+            vifails = viCount - viSuccesses;
 
             // Once everything is loaded, each active input offers the differential to the input
             // after it, as setSignalType does.
@@ -268,7 +268,7 @@ namespace MileMex.EasySet.Core.Hardware.Input
         /// </summary>
         public float[] rangeOf(int input)
         {
-            float[] temp = new float[2];
+            float[] range = new float[2];
             if (input > 0 && input <= (ui.Length + vi.Length))
             {
                 if (input <= ui.Length)
@@ -278,39 +278,39 @@ namespace MileMex.EasySet.Core.Hardware.Input
                     // -20 }.
                     if (ui[input - 1].getMathfunction().enumIndex == 4 && ui[input - 1].getSignalType().enumIndex != 8)
                     {
-                        temp[0] = ui[input - 1].getDisplayMax().value - ui[input - 1].getDisplayMin().value;
-                        temp[1] = -1 * temp[0];
+                        range[0] = ui[input - 1].getDisplayMax().value - ui[input - 1].getDisplayMin().value;
+                        range[1] = -1 * range[0];
                     }
                     else if (ui[input - 1].getSignalType().enumIndex == 7 && ui[input - 1].Internal)
                     {
-                        temp[0] = ui[input - 1].getDisplayMax().value - ui[input - 1].getDisplayMin().value;
-                        temp[1] = -1 * temp[0];
+                        range[0] = ui[input - 1].getDisplayMax().value - ui[input - 1].getDisplayMin().value;
+                        range[1] = -1 * range[0];
                     }
                     else
                     {
-                        temp[0] = ui[input - 1].getDisplayMax().value;
-                        temp[1] = ui[input - 1].getDisplayMin().value;
+                        range[0] = ui[input - 1].getDisplayMax().value;
+                        range[1] = ui[input - 1].getDisplayMin().value;
                     }
                 }
                 else
                 {
-                    VI temp1 = vi[input - ui.Length - 1];
+                    VI virtualInput = vi[input - ui.Length - 1];
                     // For VIs with signal type 3, the virtual function decides the range instead
                     // of the math function.
-                    if (((temp1.getSignalType().enumIndex != 3) && temp1.getMathfunction().enumIndex == 4) || ((temp1.getSignalType().enumIndex == 3) && temp1.getVirtualFunction().enumIndex == 4))
+                    if (((virtualInput.getSignalType().enumIndex != 3) && virtualInput.getMathfunction().enumIndex == 4) || ((virtualInput.getSignalType().enumIndex == 3) && virtualInput.getVirtualFunction().enumIndex == 4))
                     {
-                        temp[0] = temp1.getDisplayMax().value - temp1.getDisplayMin().value;
-                        temp[1] = -1 * temp[0];
+                        range[0] = virtualInput.getDisplayMax().value - virtualInput.getDisplayMin().value;
+                        range[1] = -1 * range[0];
                     }
                     else
                     {
-                        temp[0] = temp1.getDisplayMax().value;
-                        temp[1] = temp1.getDisplayMin().value;
+                        range[0] = virtualInput.getDisplayMax().value;
+                        range[1] = virtualInput.getDisplayMin().value;
                     }
                 }
-                return temp;
+                return range;
             }
-            return temp;
+            return range;
         }
 
         /// <summary>
