@@ -501,34 +501,34 @@ namespace MileMex.EasySet.Core.Hardware
             // One line per advanced step as "parameter, value", with bools printed as 1 or 0.
             for (int i = 0; i < this.Wizard.AdvancedSteps.Length; i++)
             {
-                Point q = this.Wizard.AdvancedSteps[i].Get();
-                if (q.GetType().Equals(typeof(IntPoint)))
+                Point point = this.Wizard.AdvancedSteps[i].Get();
+                if (point.GetType().Equals(typeof(IntPoint)))
                 {
-                    parStr.AppendLine(q.Parameter + ", " + ((IntPoint)q).value);
+                    parStr.AppendLine(point.Parameter + ", " + ((IntPoint)point).value);
                 }
-                else if (q.GetType().Equals(typeof(EnumPoint)))
+                else if (point.GetType().Equals(typeof(EnumPoint)))
                 {
-                    parStr.AppendLine(q.Parameter + ", " + ((EnumPoint)q).enumIndex);
+                    parStr.AppendLine(point.Parameter + ", " + ((EnumPoint)point).enumIndex);
                 }
-                else if (q.GetType().Equals(typeof(FloatPoint)))
+                else if (point.GetType().Equals(typeof(FloatPoint)))
                 {
-                    parStr.AppendLine(q.Parameter + ", " + ((FloatPoint)q).value);
+                    parStr.AppendLine(point.Parameter + ", " + ((FloatPoint)point).value);
                 }
-                else if (q.GetType().Equals(typeof(BoolPoint)))
+                else if (point.GetType().Equals(typeof(BoolPoint)))
                 {
-                    var value = ((BoolPoint)q).isOn ? 1 : 0;
-                    parStr.AppendLine(q.Parameter + ", " + value);
+                    var value = ((BoolPoint)point).isOn ? 1 : 0;
+                    parStr.AppendLine(point.Parameter + ", " + value);
                 }
-                else if (q.GetType().Equals(typeof(BoolArrayPoint)))
+                else if (point.GetType().Equals(typeof(BoolArrayPoint)))
                 {
                     // Format 13 is 0x0d. Element 1 of the packet is the packed byte, so all the
                     // flags print as one number.
-                    var value = packetBoolArrayWrite(((BoolArrayPoint)q).isOn, 13)[1];
-                    parStr.AppendLine(q.Parameter + ", " + value);
+                    var value = packetBoolArrayWrite(((BoolArrayPoint)point).isOn, 13)[1];
+                    parStr.AppendLine(point.Parameter + ", " + value);
                 }
                 else
                 {
-                    throw new Exception("Type couldnt be found for parameter " + q.Parameter + " : " + this.Wizard.AdvancedSteps[i].Get().GetType());
+                    throw new Exception("Type couldnt be found for parameter " + point.Parameter + " : " + this.Wizard.AdvancedSteps[i].Get().GetType());
                 }
             }
             return parStr.ToString();
@@ -821,21 +821,21 @@ namespace MileMex.EasySet.Core.Hardware
 
             // The high nibble of ui[3] selects min: 0, 1 and 2 give 1, 2 and 5, and any higher
             // value gives 10.
-            int t = (ui[3] >> 4);
-            if (t == 0)
+            int minSelector = (ui[3] >> 4);
+            if (minSelector == 0)
                 min = 1;
-            else if (t == 1)
+            else if (minSelector == 1)
                 min = 2;
-            else if (t == 2)
+            else if (minSelector == 2)
                 min = 5;
             else
                 min = 10;
 
             // The top two bits of ui[4] select max: 0 gives 0.1, 1 gives 1, and 2 or 3 give 10.
-            int y = (ui[4] >> 6);
-            if (y == 0)
+            int maxSelector = (ui[4] >> 6);
+            if (maxSelector == 0)
                 max = .1f;
-            else if (y == 1)
+            else if (maxSelector == 1)
                 max = 1;
             else
                 max = 10;
