@@ -296,13 +296,13 @@ namespace MileMex.EasySet.Core.Hardware.Output
         {
             // Analog selection marks the AO as the fan's output and clears the three BOs. Digital
             // selection does the reverse. Deactivation clears both.
-            bool isbo = isAnalog;
+            bool isao = isAnalog;
             bool isdo = !isAnalog;
             //If the hardware is present then set the AO or DO based upon fan selection
             if (this.aos.Length >= this.fans.Length)
             {
                 if (activated)
-                    this.aos[index - 1].setIsFans(isbo);
+                    this.aos[index - 1].setIsFans(isao);
                 else
                     this.aos[index - 1].setIsFans(false);
             }
