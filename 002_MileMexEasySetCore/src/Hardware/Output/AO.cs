@@ -652,7 +652,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
                 // mode the transmit points get their own labels and fan speeds 1 and 3 get 4223;
                 // otherwise the other way round. ConnectionWrite uses the same test to pick which
                 // values go out as parameters 10 and 11.
-                if (value == 7 || (value > 0 && value <= 4 && sourceDetail[0].enumIndex == 5))
+                if (value == 7 || (value > 0 && value <= LOOPSLOTS && sourceDetail[0].enumIndex == 5))
                 {
                     minTransmitValue.LangIndex = 3083;
                     minTransmitValue.HelpIndex = 3084;
@@ -1280,7 +1280,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
             // Fan speeds 1 and 3 each keep two points sharing one parameter suffix. The one used
             // depends on source type and loop detail. setFanspeed1, getFanspeed3 and setFanspeed3
             // use the same condition; keep all four matching.
-            if (((sourceType.enumIndex <= 4 && sourceType.enumIndex > 0) || sourceType.enumIndex == 8) && sourceDetail[0].enumIndex < 3)
+            if (((sourceType.enumIndex <= LOOPSLOTS && sourceType.enumIndex > 0) || sourceType.enumIndex == 8) && sourceDetail[0].enumIndex < 3)
             {
                 return (FloatPoint)fanspeed1[1].Clone();
             }
@@ -1297,7 +1297,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
 
         public bool setFanspeed1(float value)
         {
-            if (((sourceType.enumIndex <= 4 && sourceType.enumIndex > 0) || sourceType.enumIndex == 8) && sourceDetail[0].enumIndex < 3)
+            if (((sourceType.enumIndex <= LOOPSLOTS && sourceType.enumIndex > 0) || sourceType.enumIndex == 8) && sourceDetail[0].enumIndex < 3)
             {
                 if (value <= fanspeed1[1].valueCeiling && value >= fanspeed1[1].valueFloor)
                 {
@@ -1338,7 +1338,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
         //FanSpeed 3
         public FloatPoint getFanspeed3()
         {
-            if (((sourceType.enumIndex <= 4 && sourceType.enumIndex > 0) || sourceType.enumIndex == 8) && sourceDetail[0].enumIndex < 3)
+            if (((sourceType.enumIndex <= LOOPSLOTS && sourceType.enumIndex > 0) || sourceType.enumIndex == 8) && sourceDetail[0].enumIndex < 3)
             {
                 return (FloatPoint)fanspeed3[1].Clone();
             }
@@ -1356,7 +1356,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
 
         public bool setFanspeed3(float value)
         {
-            if (((sourceType.enumIndex <= 4 && sourceType.enumIndex > 0) || sourceType.enumIndex == 8) && sourceDetail[0].enumIndex < 3)
+            if (((sourceType.enumIndex <= LOOPSLOTS && sourceType.enumIndex > 0) || sourceType.enumIndex == 8) && sourceDetail[0].enumIndex < 3)
             {
                 if (value <= fanspeed3[1].valueCeiling && value >= fanspeed3[1].valueFloor)
                 {
@@ -1629,7 +1629,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
             // mode, parameters 10 and 11 carry min and max transmit, already scaled to engineering
             // units by their getters. Otherwise the same two parameter numbers carry fan speed 1
             // and fan speed 3, with those steps' formats.
-            if (sourceType.enumIndex == 7 || ((sourceType.enumIndex > 0 && sourceType.enumIndex <= 4) && sourceDetail[0].enumIndex == 5))
+            if (sourceType.enumIndex == 7 || ((sourceType.enumIndex > 0 && sourceType.enumIndex <= LOOPSLOTS) && sourceDetail[0].enumIndex == 5))
             {
                 returnValue[10][2] = (Byte)formats[10];
                 returnValue[10][3] = this.findType(10, formats, ui)[1];
@@ -1912,7 +1912,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
                                 // passes the source part. Otherwise, if some alarm is flagged in
                                 // both lists, goes to setback (16); if not, to 17, past the last
                                 // step.
-                                if( _ao.state == 3205 || (_ao.sourceType.enumIndex <=4 && _ao.sourceDetail[0].enumIndex < 3))
+                                if( _ao.state == 3205 || (_ao.sourceType.enumIndex <=LOOPSLOTS && _ao.sourceDetail[0].enumIndex < 3))
                                 {
                                     CurrentStep = 13;
                                 }
