@@ -1875,10 +1875,9 @@ namespace MileMex.EasySet.Core.Hardware.Output
                             int index = 0;
                             foreach (bool b in e)
                             {
-                                Object bp = b;
                                 if(index<point.isOn.Length)
                                 {
-                                    values[index] = Convert.ToBoolean(bp);
+                                    values[index] = b;
                                     index++;
                                 }
                             }
@@ -1897,10 +1896,9 @@ namespace MileMex.EasySet.Core.Hardware.Output
                             int index = 0;
                             foreach (bool b in e)
                             {
-                                Object bp = b;
                                 if(index<point.isOn.Length)
                                 {
-                                    values[index] = Convert.ToBoolean(bp);
+                                    values[index] = b;
                                     index++;
                                 }
                             }
