@@ -1959,7 +1959,7 @@ namespace MileMex.EasySet.Core.Hardware.Output
                     // Only [2] is written on this path; the whole-number slots keep their values.
                     if (tempFloversized <= ((FloatPoint)runtimeAlarm[2]).valueCeiling && tempFloversized >= ((FloatPoint)runtimeAlarm[2]).valueFloor)
                     {
-                        ((FloatPoint)runtimeAlarm[2]).value = (float)tempFloversized;
+                        ((FloatPoint)runtimeAlarm[2]).value = tempFloversized;
                         return true;
                     }
                     else
@@ -2240,8 +2240,8 @@ namespace MileMex.EasySet.Core.Hardware.Output
                 // The value is stored as a fraction of the range, so 26.5 with floor -50 and
                 // ceiling 205 becomes 76.5 / 255 = 0.3. Both slots get the fraction worked out
                 // from the bounds of [0]; rangeChange keeps the bounds of both slots equal.
-                this.activationLimitUI[0].value = (float)((value - this.activationLimitUI[0].valueFloor) / (this.activationLimitUI[0].valueCeiling - this.activationLimitUI[0].valueFloor));
-                this.activationLimitUI[1].value = (float)((value - this.activationLimitUI[0].valueFloor) / (this.activationLimitUI[0].valueCeiling - this.activationLimitUI[0].valueFloor));
+                this.activationLimitUI[0].value = (value - this.activationLimitUI[0].valueFloor) / (this.activationLimitUI[0].valueCeiling - this.activationLimitUI[0].valueFloor);
+                this.activationLimitUI[1].value = (value - this.activationLimitUI[0].valueFloor) / (this.activationLimitUI[0].valueCeiling - this.activationLimitUI[0].valueFloor);
                 return true;
             }
             else
@@ -2335,8 +2335,8 @@ namespace MileMex.EasySet.Core.Hardware.Output
             {
                 // Same fraction as setActivationLimitUI, worked out from the bounds of slot [0]
                 // and written to both slots.
-                this.deactivationLimitUI[0].value = (float)((value - this.deactivationLimitUI[0].valueFloor) / (this.deactivationLimitUI[0].valueCeiling - this.deactivationLimitUI[0].valueFloor));
-                this.deactivationLimitUI[1].value = (float)((value - this.deactivationLimitUI[0].valueFloor) / (this.deactivationLimitUI[0].valueCeiling - this.deactivationLimitUI[0].valueFloor));
+                this.deactivationLimitUI[0].value = (value - this.deactivationLimitUI[0].valueFloor) / (this.deactivationLimitUI[0].valueCeiling - this.deactivationLimitUI[0].valueFloor);
+                this.deactivationLimitUI[1].value = (value - this.deactivationLimitUI[0].valueFloor) / (this.deactivationLimitUI[0].valueCeiling - this.deactivationLimitUI[0].valueFloor);
                 return true;
             }
             else
