@@ -143,7 +143,7 @@ namespace MileMex.EasySet.Core.Hardware.Input
             if (doc == null) { throw new NullReferenceException("XDocument cannot be null."); }
 
             object retVal;
-            XElement retElement, xel = doc.Root;
+            XElement xel = doc.Root;
             // The root name must match what GetXDocument writes, typeof(VI).Name.
             if (xel.Name.ToString() != "VI") throw new Exception("Element type must be 'VI'");
 
@@ -1223,7 +1223,7 @@ namespace MileMex.EasySet.Core.Hardware.Input
             if (signalType.enumIndex == 3 && getVirtualFunction().enumIndex == 11)
                 return (EnumPoint)secondId[7].Clone();
             if (signalType.enumIndex == 3 && getVirtualFunction().enumIndex == 10)
-                return (Point) secondId[8].Clone();
+                return secondId[8].Clone();
             // Comparison time index 0 selects the input list, 1..3 CL, 4 AO, 5 DO/triac and 6 fan,
             // the same mapping as getMathfunction.
             if (signalType.enumIndex == 3 && getVirtualFunction().enumIndex != 10)
