@@ -1737,13 +1737,13 @@ namespace MileMex.EasySet.Core.Hardware.Input
             /// Every step reads and writes through this instance, so the wizard must not outlive
             /// it.
             /// </summary>
-            VI referencedUI_;
+            VI referencedVI_;
             // Dummy value required for system.func to recognize method from an existing class
             private readonly object placeholder = new object();
 
             public VIWizard(VI linkedVI)
             {
-                referencedUI_ = linkedVI;
+                referencedVI_ = linkedVI;
                 stepHistory = new System.Collections.Generic.List<int>();
                 CurrentStep = 0;
                 // The Set lambdas unbox with (int) and (float), so a boxed long, short or double
@@ -1754,47 +1754,47 @@ namespace MileMex.EasySet.Core.Hardware.Input
                 {
                     new Step()
                     {
-                        Get = () => { return referencedUI_.getSignalType(); },
-                        Set = s => referencedUI_.setSignalType((int)s)
+                        Get = () => { return referencedVI_.getSignalType(); },
+                        Set = s => referencedVI_.setSignalType((int)s)
                     },
                     new Step()
                     {
-                        Get = () => { return referencedUI_.getRangeMultiplier(); },
-                        Set = s => referencedUI_.setRangeMultiplier((int)s)
+                        Get = () => { return referencedVI_.getRangeMultiplier(); },
+                        Set = s => referencedVI_.setRangeMultiplier((int)s)
                     },
                     new Step()
                     {
-                        Get = () => { return referencedUI_.getDisplayMin(); },
-                        Set = s => referencedUI_.setDisplayMin((float)s)
+                        Get = () => { return referencedVI_.getDisplayMin(); },
+                        Set = s => referencedVI_.setDisplayMin((float)s)
                     },
                     new Step()
                     {
-                        Get = () => { return referencedUI_.getDisplayMax(); },
-                        Set = s => referencedUI_.setDisplayMax((float)s)
+                        Get = () => { return referencedVI_.getDisplayMax(); },
+                        Set = s => referencedVI_.setDisplayMax((float)s)
                     },
                     new Step()
                     {
-                        Get = () => { return referencedUI_.getUnit(); },
-                        Set = s => referencedUI_.setUnit((int)s)
+                        Get = () => { return referencedVI_.getUnit(); },
+                        Set = s => referencedVI_.setUnit((int)s)
                     },
                     new Step()
                     {
-                        Get = () => { return referencedUI_.getCalibration(); },
-                        Set = s => referencedUI_.setCalibration(Convert.ToSingle(s))
+                        Get = () => { return referencedVI_.getCalibration(); },
+                        Set = s => referencedVI_.setCalibration(Convert.ToSingle(s))
                     },
                     new Step()
                     {
-                        Get = () => { return referencedUI_.getMathfunction(); },
-                        Set = s => referencedUI_.setMathFunction((int)s)
+                        Get = () => { return referencedVI_.getMathfunction(); },
+                        Set = s => referencedVI_.setMathFunction((int)s)
                     },
                     new Step() {
-                        Get = () => { return referencedUI_.getTimeout(); },
-                        Set = s => referencedUI_.setTimeout((int)s)
+                        Get = () => { return referencedVI_.getTimeout(); },
+                        Set = s => referencedVI_.setTimeout((int)s)
                     },
                     new Step()
                     {
-                        Get = () => { return referencedUI_.getSecondId(); },
-                        Set = s => referencedUI_.setSecondId((int)s)
+                        Get = () => { return referencedVI_.getSecondId(); },
+                        Set = s => referencedVI_.setSecondId((int)s)
                     }
                 };
 
@@ -1806,52 +1806,52 @@ namespace MileMex.EasySet.Core.Hardware.Input
                 {
                     new Step()
                     {
-                        Get = () => { return referencedUI_.getSignalType(); },
-                        Set = s => referencedUI_.setSignalType((int)s)
+                        Get = () => { return referencedVI_.getSignalType(); },
+                        Set = s => referencedVI_.setSignalType((int)s)
                     },
                     new Step()
                     {
-                        Get = () => { return referencedUI_.getDisplayMin(); },
-                        Set = s => referencedUI_.setDisplayMin((float)s)
+                        Get = () => { return referencedVI_.getDisplayMin(); },
+                        Set = s => referencedVI_.setDisplayMin((float)s)
                     },
                     new Step()
                     {
-                        Get = () => { return referencedUI_.getDisplayMax(); },
-                        Set = s => referencedUI_.setDisplayMax((float)s)
+                        Get = () => { return referencedVI_.getDisplayMax(); },
+                        Set = s => referencedVI_.setDisplayMax((float)s)
                     },
                     new Step()
                     {
-                        Get = () => { return referencedUI_.getRangeMultiplier(); },
-                        Set = s => referencedUI_.setRangeMultiplier((int)s)
+                        Get = () => { return referencedVI_.getRangeMultiplier(); },
+                        Set = s => referencedVI_.setRangeMultiplier((int)s)
                     },
                     new Step()
                     {
-                        Get = () => { return referencedUI_.getUnit(); },
-                        Set = s => referencedUI_.setUnit((int)s)
+                        Get = () => { return referencedVI_.getUnit(); },
+                        Set = s => referencedVI_.setUnit((int)s)
                     },
                     new Step()
                     {
-                        Get = () => { return referencedUI_.getVirtualFunction(); },
-                        Set = s => referencedUI_.setVirtualFunction((int)s)
+                        Get = () => { return referencedVI_.getVirtualFunction(); },
+                        Set = s => referencedVI_.setVirtualFunction((int)s)
                     },
                     new Step()
                     {
-                        Get = () => { return referencedUI_.getCalibration(); },
-                        Set = s => referencedUI_.setCalibration(Convert.ToSingle(s))
+                        Get = () => { return referencedVI_.getCalibration(); },
+                        Set = s => referencedVI_.setCalibration(Convert.ToSingle(s))
                     },
                     new Step()
                     {
-                        Get = () => { return referencedUI_.getMathfunction(); },
-                        Set = s => referencedUI_.setMathFunction((int)s)
+                        Get = () => { return referencedVI_.getMathfunction(); },
+                        Set = s => referencedVI_.setMathFunction((int)s)
                     },
                     new Step() {
-                        Get = () => { return referencedUI_.getTimeout(); },
-                        Set = s => referencedUI_.setTimeout((int)s)
+                        Get = () => { return referencedVI_.getTimeout(); },
+                        Set = s => referencedVI_.setTimeout((int)s)
                     },
                     new Step()
                     {
-                        Get = () => { return referencedUI_.getSecondId(); },
-                        Set = s => referencedUI_.setSecondId((int)s)
+                        Get = () => { return referencedVI_.getSecondId(); },
+                        Set = s => referencedVI_.setSecondId((int)s)
                     }
                 };                
             }
@@ -1881,7 +1881,7 @@ namespace MileMex.EasySet.Core.Hardware.Input
                             // 9. That is past the last wizard step, so calibration, math function,
                             // timeout and second id are skipped, and any later Set falls to the
                             // default case and returns false.
-                            if (temp && referencedUI_.signalType.enumIndex != 3)
+                            if (temp && referencedVI_.signalType.enumIndex != 3)
                                 this.CurrentStep = 9;
                             return temp;
                         }
