@@ -121,7 +121,7 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
             if (obj == null)
                 return false;
 
-            else if (!base.Equals((PointCollection)obj))
+            else if (!base.Equals(obj))
                 return false;
 
             else if (!this.communicationAddress.Equals(obj.communicationAddress))

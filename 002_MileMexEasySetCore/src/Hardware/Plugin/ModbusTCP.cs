@@ -160,9 +160,9 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
             if (obj == null)
                 return false;
 
-            // The cast selects the PointCollection overload, so the shared fields are compared
+            // This picks the PointCollection overload, so the shared fields are compared
             // before the plugin's own points.
-            if (!base.Equals((PointCollection)obj))
+            if (!base.Equals(obj))
                 return false;
 
             if (!this.ipAddress0.Equals(obj.ipAddress0))
@@ -661,9 +661,6 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
             // formats must therefore have at least 13 entries, because findType indexes it by
             // step.
             byte[][] returnData = new byte[formats.Length][];
-
-            long arrayTotalCount = this.Wizard.AdvancedSteps.Length
-                                 + 0;
 
             for (int x = 0; x < this.Wizard.AdvancedSteps.Length; x++)
             {

@@ -862,7 +862,7 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
                             val = (float)value;
                         }
 
-                        opResult = Wizard.AdvancedSteps[i].Set((float)val);
+                        opResult = Wizard.AdvancedSteps[i].Set(val);
                         if (!opResult)
                         {
                             ret = opResult;
@@ -874,7 +874,7 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
                         // Any nonzero int reads as true, zero as false.
                         bool val = Convert.ToBoolean((int)value);
 
-                        opResult = Wizard.AdvancedSteps[i].Set((bool)val);
+                        opResult = Wizard.AdvancedSteps[i].Set(val);
                         if (!opResult)
                         {
                             ret = opResult;
