@@ -562,7 +562,7 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
         {
             bool returnSuccess = true;
             object buffer;
-            Point Point;
+            Point point;
             int address;
 
             //Sanity Check
@@ -580,9 +580,9 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
                 // three bytes.
                 address = data[i][2];
                 //the point that will be updated
-                Point = Wizard.AdvancedSteps[i].Get();
+                point = Wizard.AdvancedSteps[i].Get();
 
-                if (!process(address, Point, i, buffer))
+                if (!process(address, point, i, buffer))
                 {
                     returnSuccess = false;
                 }

@@ -615,21 +615,21 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
                 if (i == 8) i = 12;
 
                 obj = parameterRead(data[i], null);
-                byte b = data[i][2];
+                byte parameterNumber = data[i][2];
                 Point p = Wizard.AdvancedSteps[j].Get();
-                if (b == Convert.ToInt16(p.Parameter.Substring(3)))
+                if (parameterNumber == Convert.ToInt16(p.Parameter.Substring(3)))
                 {
                     if (p.GetType().Equals(typeof(EnumPoint)) &&
                         obj.GetType().Equals(typeof(int)))
                     {
-                        Boolean p_ = Wizard.AdvancedSteps[j].Set((int)obj);
-                        if (!p_) suc = p_;
+                        Boolean setResult = Wizard.AdvancedSteps[j].Set((int)obj);
+                        if (!setResult) suc = setResult;
                     }
                     else if (p.GetType().Equals(typeof(IntPoint)) &&
                         obj.GetType().Equals(typeof(int)))
                     {
-                        Boolean p_ = Wizard.AdvancedSteps[j].Set((int)obj);
-                        if (!p_) suc = p_;
+                        Boolean setResult = Wizard.AdvancedSteps[j].Set((int)obj);
+                        if (!setResult) suc = setResult;
                     }
                     else if (p.GetType().Equals(typeof(FloatPoint)) &&
                         (obj.GetType().Equals(typeof(float))
@@ -644,27 +644,27 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
                         {
                             value = (float)obj;
                         }
-                        Boolean p_ = Wizard.AdvancedSteps[j].Set(value);
-                        if (!p_) suc = p_;
+                        Boolean setResult = Wizard.AdvancedSteps[j].Set(value);
+                        if (!setResult) suc = setResult;
                     }
                     else if (p.GetType().Equals(typeof(BoolPoint)) &&
                         obj.GetType().Equals(typeof(int)))
                     {
                         Boolean bool_obj = Convert.ToBoolean((int)obj);
-                        Boolean p_ = Wizard.AdvancedSteps[j].Set(bool_obj);
-                        if (!p_) suc = p_;
+                        Boolean setResult = Wizard.AdvancedSteps[j].Set(bool_obj);
+                        if (!setResult) suc = setResult;
                     }
                     else if (p.GetType().Equals(typeof(BoolPoint)) &&
                         obj.GetType().Equals(typeof(bool)))
                     {
-                        Boolean p_ = Wizard.AdvancedSteps[j].Set((bool)obj);
-                        if (!p_) suc = p_;
+                        Boolean setResult = Wizard.AdvancedSteps[j].Set((bool)obj);
+                        if (!setResult) suc = setResult;
                     }
                     else if (p.GetType().Equals(typeof(BoolArrayPoint)) &&
                         obj.GetType().Equals(typeof(bool[])))
                     {
-                        Boolean p_ = Wizard.AdvancedSteps[j].Set((bool[])obj);
-                        if (!p_) suc = p_;
+                        Boolean setResult = Wizard.AdvancedSteps[j].Set((bool[])obj);
+                        if (!setResult) suc = setResult;
                     }
                 }
             }
@@ -769,16 +769,16 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
                     value <= deviceObjectID.valueCeiling)
                 {
                     deviceObjectID.value = value;
-                    int d = value % 100;
-                    value = (value - d) / 100;
-                    int b = value % 100;
-                    value = (value - b) / 100;
-                    int a = value % 100;
-                    value = (value - a) / 100;
+                    int id1 = value % 100;
+                    value = (value - id1) / 100;
+                    int id2 = value % 100;
+                    value = (value - id2) / 100;
+                    int id3 = value % 100;
+                    value = (value - id3) / 100;
 
-                    if (referencedBACnet_.setId1(d) &&
-                        referencedBACnet_.setId2(b) &&
-                        referencedBACnet_.setId3(a) &&
+                    if (referencedBACnet_.setId1(id1) &&
+                        referencedBACnet_.setId2(id2) &&
+                        referencedBACnet_.setId3(id3) &&
                         referencedBACnet_.setId4(value))
                         return true;
                     return false;

@@ -530,8 +530,8 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
         public override bool ConnectionRead(byte[][] data)
         {
             Object value;
-            Point temp;
-            int y;
+            Point wizardPoint;
+            int parameterNumber;
             
             bool result = true;
             if(data == null){
@@ -543,28 +543,28 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
                 // in this plugin, so their rows are skipped without a call to process and never
                 // change the result.
                 if(data[x][2] == 13){
-                    y = -99;
-                    temp = Wizard.AdvancedSteps[0].Get();
+                    parameterNumber = -99;
+                    wizardPoint = Wizard.AdvancedSteps[0].Get();
                     value = null;
                 }
                 else if(data[x][2] == 14){
-                    y = -99;
-                    temp = Wizard.AdvancedSteps[0].Get();
+                    parameterNumber = -99;
+                    wizardPoint = Wizard.AdvancedSteps[0].Get();
                     value = null;
                 }
                 else if(data[x][2] == 15){
                     value = PointCollection.parameterRead(data[x],null);
-                    y = data[x][2];
-                    temp = Wizard.AdvancedSteps[x-2].Get();
-                    if(!process(y, temp, x - 2, value)){
+                    parameterNumber = data[x][2];
+                    wizardPoint = Wizard.AdvancedSteps[x-2].Get();
+                    if(!process(parameterNumber, wizardPoint, x - 2, value)){
                         result = false;
                     }
                 }
                 else{
                     value = PointCollection.parameterRead(data[x],null);
-                    y = data[x][2];
-                    temp = Wizard.AdvancedSteps[x].Get();
-                    if(!process(y, temp, x, value)){
+                    parameterNumber = data[x][2];
+                    wizardPoint = Wizard.AdvancedSteps[x].Get();
+                    if(!process(parameterNumber, wizardPoint, x, value)){
                         result = false;
                     }
                 }
@@ -603,13 +603,13 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
                 else if (parameter.GetType().Equals(typeof(FloatPoint)) && (value.GetType().Equals(typeof(Single))||value.GetType().Equals(typeof(int))))
                 {
                     // An integer payload for a float point is converted to float before it is set.
-                    float y ;
+                    float floatValue ;
                     if(value.GetType().Equals(typeof(int))){
-                        y = Convert.ToSingle((int)value);
+                        floatValue = Convert.ToSingle((int)value);
                     }else{
-                        y = (Single)value;
+                        floatValue = (Single)value;
                     }
-                    bool setResult = Wizard.AdvancedSteps[x].Set(y);
+                    bool setResult = Wizard.AdvancedSteps[x].Set(floatValue);
                     if (!setResult)
                     {
 
@@ -631,20 +631,20 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
                 }
                 else if (parameter.GetType().Equals(typeof(BoolPoint)) && value.GetType().Equals(typeof(int)))
                 {
-                    bool z = true;
+                    bool setResult = true;
                     if((int)value == 0)
                     {
-                        z = Wizard.AdvancedSteps[x].Set(false);
+                        setResult = Wizard.AdvancedSteps[x].Set(false);
                     }
                     else
                     {
-                        z = Wizard.AdvancedSteps[x].Set(true);
+                        setResult = Wizard.AdvancedSteps[x].Set(true);
                     }
 
-                    if (!z)
+                    if (!setResult)
                     {
 
-                        result = z;
+                        result = setResult;
                         Debug.WriteLine(value + " :  " + parameter.Parameter);
 
                     }
@@ -676,7 +676,7 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
         {
             /*===INSERT PRE MODBUS CONNECTIONWRITE===*/
             /*===ENDINSERT PRE MODBUS CONNECTIONWRITE===*/
-            byte[] y = new byte[3];
+            byte[] parameterBytes = new byte[3];
 
             // The last format entry produces no message, so the result has formats.Length - 1
             // rows. formats may hold at most 12 entries so that every row has one of the 11
@@ -698,19 +698,19 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
                 // callers must skip null rows.
                 if(formats[x] >= 0x40){
                     wideValues.Enqueue(x);
-                    y = null;
+                    parameterBytes = null;
                 }
                 else{
-                    y = findType(x, formats, ui);
+                    parameterBytes = findType(x, formats, ui);
                 }
                 /*===INSERT PRE ARRAY LOOP===*/
                 /*===ENDINSERT PRE ARRAY LOOP===*/
-                if(y != null)
+                if(parameterBytes != null)
                 {
                     // The encoded value starts at byte 2, after the index and the parameter
                     // number, so it may be at most 3 bytes long to fit the 5-byte row.
-                    for(int z = 0; z < y.Length;z++){
-                        result[x][z+2] = y[z];
+                    for(int z = 0; z < parameterBytes.Length;z++){
+                        result[x][z+2] = parameterBytes[z];
                         /*===INSERT POST STORE INTO BUFFER===*/
                         /*===ENDINSERT POST STORE INTO BUFFER===*/
                     }

@@ -271,9 +271,9 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
 
             // validOptions is kept separate from the option descriptions because setAscii adds and
             // removes entries in it.
-            List<int> options_ = new List<int>() { 0, 1, 2, 3, 4 };
+            List<int> validOptions = new List<int>() { 0, 1, 2, 3, 4 };
 
-            baudRate = new EnumPoint(3, 3, options, options_, ParameterHeader + "04", 4115, 4116);
+            baudRate = new EnumPoint(3, 3, options, validOptions, ParameterHeader + "04", 4115, 4116);
         }
         public bool setBaudRate(int value)
         {
@@ -301,11 +301,11 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
                 new Option() { value = 3, langIndex=4129 }
             };
 
-            List<int> options_ = new List<int>() { 0, 1, 2, 3 };
+            List<int> validOptions = new List<int>() { 0, 1, 2, 3 };
 
 
             // Option 3 starts valid because ascii defaults to off.
-            parityMode = new EnumPoint(1, 1, options, options_, ParameterHeader + "05", 4124, 4125);
+            parityMode = new EnumPoint(1, 1, options, validOptions, ParameterHeader + "05", 4124, 4125);
         }
         public bool setParityMode(int value)
         {

@@ -792,8 +792,8 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
         public override bool ConnectionRead(byte[][] data)
         {
             object value;
-            Point value2;
-            int valIndex;
+            Point point;
+            int parameterNumber;
 
             bool ret = true;
 
@@ -819,38 +819,38 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
                 value = PointCollection.parameterRead(data[addressIndex], null);
                 // Byte 2 of each frame holds the parameter number. A frame whose number does not
                 // match the step's parameter is skipped and leaves the result unchanged.
-                valIndex = data[addressIndex][2];
+                parameterNumber = data[addressIndex][2];
 
                 // This grabs the point this data will go to
-                value2 = Wizard.AdvancedSteps[i].Get();
+                point = Wizard.AdvancedSteps[i].Get();
                 bool opResult;
                 // Substring(3) only works while ParameterHeader is exactly three characters, so
                 // "CO 04" gives 4. The Device Object ID name "CO 06-09" would not convert to a
                 // number here. It never reaches this line because it is not among AdvancedSteps.
-                if (valIndex == Convert.ToInt16(value2.Parameter.Substring(3)))
+                if (parameterNumber == Convert.ToInt16(point.Parameter.Substring(3)))
                 {
                     // Pairs are matched on exact runtime types, so a value boxed as short or long,
                     // or a point of a derived class, falls through to the last branch. Once a Set
                     // fails the result stays false, but later frames are still applied.
-                    if (value2.GetType().Equals(typeof(EnumPoint)) && value.GetType().Equals(typeof(int)))
+                    if (point.GetType().Equals(typeof(EnumPoint)) && value.GetType().Equals(typeof(int)))
                     {
                         opResult = Wizard.AdvancedSteps[i].Set((int)value);
                         if (!opResult)
                         {
                             ret = opResult;
-                            Debug.WriteLine(value + " :  " + value2.Parameter);
+                            Debug.WriteLine(value + " :  " + point.Parameter);
                         }
                     }
-                    else if (value2.GetType().Equals(typeof(IntPoint)) && value.GetType().Equals(typeof(int)))
+                    else if (point.GetType().Equals(typeof(IntPoint)) && value.GetType().Equals(typeof(int)))
                     {
                         opResult = Wizard.AdvancedSteps[i].Set((int)value);
                         if (!opResult)
                         {
                             ret = opResult;
-                            Debug.WriteLine(value + " :  " + value2.Parameter);
+                            Debug.WriteLine(value + " :  " + point.Parameter);
                         }
                     }
-                    else if (value2.GetType().Equals(typeof(FloatPoint)) && (value.GetType().Equals(typeof(float)) || value.GetType().Equals(typeof(int))))
+                    else if (point.GetType().Equals(typeof(FloatPoint)) && (value.GetType().Equals(typeof(float)) || value.GetType().Equals(typeof(int))))
                     {
                         float val;
                         if (value.GetType().Equals(typeof(int)))
@@ -866,10 +866,10 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
                         if (!opResult)
                         {
                             ret = opResult;
-                            Debug.WriteLine(value + " :  " + value2.Parameter);
+                            Debug.WriteLine(value + " :  " + point.Parameter);
                         }
                     }
-                    else if (value2.GetType().Equals(typeof(BoolPoint)) && value.GetType().Equals(typeof(int)))
+                    else if (point.GetType().Equals(typeof(BoolPoint)) && value.GetType().Equals(typeof(int)))
                     {
                         // Any nonzero int reads as true, zero as false.
                         bool val = Convert.ToBoolean((int)value);
@@ -878,32 +878,32 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
                         if (!opResult)
                         {
                             ret = opResult;
-                            Debug.WriteLine(value + " :  " + value2.Parameter);
+                            Debug.WriteLine(value + " :  " + point.Parameter);
                         }
                     }
-                    else if (value2.GetType().Equals(typeof(BoolPoint)) && value.GetType().Equals(typeof(bool)))
+                    else if (point.GetType().Equals(typeof(BoolPoint)) && value.GetType().Equals(typeof(bool)))
                     {
                         opResult = Wizard.AdvancedSteps[i].Set((bool)value);
                         if (!opResult)
                         {
                             ret = opResult;
-                            Debug.WriteLine(value + " :  " + value2.Parameter);
+                            Debug.WriteLine(value + " :  " + point.Parameter);
                         }
                     }
-                    else if (value2.GetType().Equals(typeof(BoolArrayPoint)) && value.GetType().Equals(typeof(bool[])))
+                    else if (point.GetType().Equals(typeof(BoolArrayPoint)) && value.GetType().Equals(typeof(bool[])))
                     {
                         opResult = Wizard.AdvancedSteps[i].Set((bool[])value);
                         if (!opResult)
                         {
                             ret = opResult;
-                            Debug.WriteLine(value2.Parameter);
+                            Debug.WriteLine(point.Parameter);
                         }
                     }
                     else
                     {
                         // An unmatched type pairing is only logged. The point keeps its value and
                         // ret is not changed.
-                        Debug.WriteLine(value + " :  " + value2.Parameter);
+                        Debug.WriteLine(value + " :  " + point.Parameter);
                     }
                 }
 
@@ -923,7 +923,7 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
         /// </summary>
         public override byte[][] ConnectionWrite(byte[] ui, int[] formats)
         {
-            byte[] _ui = new byte[3];
+            byte[] parameterBytes = new byte[3];
             int _bytesToGet = 9;        // Serial Plugins are the same, and we need each parameter
 
             Queue<int> bad = new Queue<int>();
@@ -945,20 +945,20 @@ namespace MileMex.EasySet.Core.Hardware.Plugin
                 if (formats[i] >= 64)
                 {
                     bad.Enqueue(i);
-                    _ui = null;
+                    parameterBytes = null;
                 }
                 else
                 {
-                    _ui = findType(i, formats, ui);
+                    parameterBytes = findType(i, formats, ui);
                 }
 
-                if (_ui != null)
+                if (parameterBytes != null)
                 {
                     // The encoded value is copied from byte 2 on, so it must be at most three
                     // bytes long to fit the five-byte frame.
-                    for (int j = 0; j < _ui.Length; j++)
+                    for (int j = 0; j < parameterBytes.Length; j++)
                     {
-                        returnArray[i][j + 2] = _ui[j];
+                        returnArray[i][j + 2] = parameterBytes[j];
                     }
                 }
                 else
